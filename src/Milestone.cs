@@ -1,0 +1,5 @@
+/*
+ * What a tutorial step (TStacio) runs once when it activates.
+ */
+
+public delegate void Milestone();
