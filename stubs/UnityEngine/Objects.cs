@@ -184,14 +184,15 @@ namespace UnityEngine
 			foreach (var c in components) if (!c.destroyed && c is T t) list.Add(t);
 			return list.ToArray();
 		}
-		public T GetComponentInChildren<T>()
+		public T GetComponentInChildren<T>() { return activeInHierarchy ? FindInChildren<T>() : default(T); }
+		T FindInChildren<T>()
 		{
-			if (!activeInHierarchy) return default(T);
 			T found = GetComponent<T>();
 			if (found != null) return found;
-			foreach (Transform child in transform)
+			foreach (var child in transform.children)
 			{
-				found = child.go.GetComponentInChildren<T>();
+				if (!child.go.activeSelf) continue;
+				found = child.go.FindInChildren<T>();
 				if (found != null) return found;
 			}
 			return default(T);
@@ -199,14 +200,13 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>()
 		{
 			var list = new List<T>();
-			CollectInChildren(list);
+			if (activeInHierarchy) CollectInChildren(list);
 			return list.ToArray();
 		}
 		void CollectInChildren<T>(List<T> list)
 		{
-			if (!activeInHierarchy) return;
 			foreach (var c in components) if (!c.destroyed && c is T t) list.Add(t);
-			foreach (Transform child in transform) child.go.CollectInChildren(list);
+			foreach (var child in transform.children) if (child.go.activeSelf) child.go.CollectInChildren(list);
 		}
 
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
@@ -243,6 +243,35 @@ namespace UnityEngine
 		internal List<Transform> children = new List<Transform>();
 		Vector3 localPos = Vector3.zero, localScl = Vector3.one;
 		Quaternion localRot = Quaternion.identity;
+		// World pose, cached until this transform or one above it changes.
+		bool cached;
+		Matrix4x4 world, worldInverse;
+		Quaternion worldRot;
+		Vector3 worldScale;
+		bool inverseCached;
+
+		void Changed()
+		{
+			if (!cached) return;
+			cached = inverseCached = false;
+			foreach (var c in children) c.Changed();
+		}
+
+		void Cache()
+		{
+			if (cached) return;
+			Matrix4x4 m = Matrix4x4.TRS(localPos, localRot, localScl);
+			if (parentTransform != null)
+			{
+				parentTransform.Cache();
+				world = parentTransform.world * m;
+				worldRot = parentTransform.worldRot * localRot;
+				Vector3 p = parentTransform.worldScale;
+				worldScale = new Vector3(p.x * localScl.x, p.y * localScl.y, p.z * localScl.z);
+			}
+			else { world = m; worldRot = localRot; worldScale = localScl; }
+			cached = true;
+		}
 
 		public Transform parent
 		{
@@ -254,6 +283,7 @@ namespace UnityEngine
 				Quaternion rot = rotation;
 				parentTransform?.children.Remove(this);
 				parentTransform = value;
+				Changed();
 				if (value != null)
 				{
 					value.children.Add(this);
@@ -262,7 +292,7 @@ namespace UnityEngine
 				position = pos;
 				rotation = rot;
 				Vector3 ps = value != null ? value.lossyScale : Vector3.one;
-				localScl = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+				localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
 			}
 		}
 		static float Div(float a, float b) { return b == 0 ? a : a / b; }
@@ -285,41 +315,34 @@ namespace UnityEngine
 			return t;
 		}
 
-		public Matrix4x4 localToWorldMatrix
+		public Matrix4x4 localToWorldMatrix { get { Cache(); return world; } }
+		public Matrix4x4 worldToLocalMatrix
 		{
 			get
 			{
-				Matrix4x4 m = Matrix4x4.TRS(localPos, localRot, localScl);
-				return parentTransform != null ? parentTransform.localToWorldMatrix * m : m;
+				Cache();
+				if (!inverseCached) { worldInverse = world.inverse; inverseCached = true; }
+				return worldInverse;
 			}
 		}
-		public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
 
-		public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
-		public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
-		public Vector3 localScale { get { return localScl; } set { localScl = value; } }
-		public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
+		public Vector3 localPosition { get { return localPos; } set { localPos = value; Changed(); } }
+		public Quaternion localRotation { get { return localRot; } set { localRot = value; Changed(); } }
+		public Vector3 localScale { get { return localScl; } set { localScl = value; Changed(); } }
+		public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 
 		public Vector3 position
 		{
-			get { return parentTransform != null ? parentTransform.localToWorldMatrix.MultiplyPoint3x4(localPos) : localPos; }
-			set { localPos = parentTransform != null ? parentTransform.worldToLocalMatrix.MultiplyPoint3x4(value) : value; }
+			get { Cache(); return new Vector3(world.m03, world.m13, world.m23); }
+			set { localPosition = parentTransform != null ? parentTransform.worldToLocalMatrix.MultiplyPoint3x4(value) : value; }
 		}
 		public Quaternion rotation
 		{
-			get { return parentTransform != null ? parentTransform.rotation * localRot : localRot; }
-			set { localRot = parentTransform != null ? Quaternion.Inverse(parentTransform.rotation) * value : value; }
+			get { Cache(); return worldRot; }
+			set { localRotation = parentTransform != null ? Quaternion.Inverse(parentTransform.rotation) * value : value; }
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 lossyScale
-		{
-			get
-			{
-				if (parentTransform == null) return localScl;
-				Vector3 p = parentTransform.lossyScale;
-				return new Vector3(p.x * localScl.x, p.y * localScl.y, p.z * localScl.z);
-			}
-		}
+		public Vector3 lossyScale { get { Cache(); return worldScale; } }
 
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
@@ -329,7 +352,7 @@ namespace UnityEngine
 		public Vector3 TransformPoint(Vector3 point) { return localToWorldMatrix.MultiplyPoint3x4(point); }
 		public Vector3 InverseTransformPoint(Vector3 point) { return worldToLocalMatrix.MultiplyPoint3x4(point); }
 		public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
-		public void Rotate(float xAngle, float yAngle, float zAngle) { localRot = localRot * Quaternion.Euler(xAngle, yAngle, zAngle); }
+		public void Rotate(float xAngle, float yAngle, float zAngle) { localRotation = localRot * Quaternion.Euler(xAngle, yAngle, zAngle); }
 		public void Rotate(Vector3 eulerAngles) { Rotate(eulerAngles.x, eulerAngles.y, eulerAngles.z); }
 		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
