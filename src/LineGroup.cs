@@ -44,13 +44,15 @@ public class LineGroup : MonoBehaviour
     {
         foreach (var l in lines)
         {
-            Destroy(l);
+            Destroy(l.gameObject);
         }
+        lines.Clear();
     }
 
     public void Clear(LineSingle line)
     {
-        Destroy(line);
+        Destroy(line.gameObject);
+        lines.Remove(line);
     }
     #endregion
 }

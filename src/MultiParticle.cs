@@ -100,7 +100,7 @@ public class MultiParticle : MonoBehaviour {
 	#region control functions
 	public void emit()
 	{
-		CallMethodOnAllEmitters("emit");
+		CallMethodOnAllEmitters("Emit");
 	}
 
 	public void ClearParticles()

@@ -434,13 +434,16 @@ public class Overlord : MonoBehaviour
 
     void TimeKickComplete()
     {
-        Time.timeScale = 1;
+        if (!isPaused || levelConcluded)
+            Time.timeScale = 1;
         slowTimeEnabled = true;
     }
 
     void TimeKickUpdate(float value)
     {
-        Time.timeScale = value;
+        // A kick runs on in real time, but time stays still while the pause menu is open.
+        if (!isPaused || levelConcluded)
+            Time.timeScale = value;
         ScreenOverlay.ME.kick = Mathf.InverseLerp(1f, 4f, value);
     }
 

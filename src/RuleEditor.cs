@@ -385,7 +385,7 @@ public class RuleEditor : MonoBehaviour
 		GUILayout.Label(new GUIContent(label, tooltip));
 		editstring = GUILayout.TextField(editstring, maxchars);
 		// Drops every character outside the regex class instead of rejecting the whole edit.
-		editstring = Regex.Replace(editstring, "[^a-zA-Z0-9 -_]", "");
+		editstring = Regex.Replace(editstring, "[^a-zA-Z0-9 _-]", "");
 
 		editvalue = editstring;
 

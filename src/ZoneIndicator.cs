@@ -31,7 +31,7 @@ public class ZoneIndicator : MonoBehaviour
     {
         name = "ZoneIndicator";
         Vector4 uvs = Util.getUVs(4, 4, 4, 4);
-        sprite = SpriteParticle.MAN_MUL.AddSprite(gameObject, 1, 1, new Vector2(uvs.x, uvs.y), new Vector2(uvs.z, uvs.w), true);
+        sprite = SpriteParticle.MAN_MUL.AddSprite(gameObject, _radius, _radius, new Vector2(uvs.x, uvs.y), new Vector2(uvs.z, uvs.w), true);
 	}
 
     void Update()
@@ -52,7 +52,7 @@ public class ZoneIndicator : MonoBehaviour
         go.transform.parent = hostcollider.transform;
         ZoneIndicator _this = go.AddComponent<ZoneIndicator>();
         _this.transform.localPosition = hostcollider.center;
-        // Set in Make before Start creates the sprite, so the size is not applied to it yet.
+        // Set before Start creates the sprite, which then takes this size.
         _this.radius = hostcollider.radius;
         return _this;
     }
