@@ -116,7 +116,7 @@ namespace UnityEngine
 					.OrderBy(o => (o.transform.position - cam.transform.position).sqrMagnitude).FirstOrDefault();
 				if (target == null) { Print("aim: no object named " + name); return; }
 				GameObject resting = RestingOn(cam);
-				if (resting != null && resting.transform.root == target.transform.root)
+				if (resting != null && Within(resting.transform, target.transform))
 				{
 					Print("aim: resting on " + resting.name);
 					return;
@@ -131,6 +131,12 @@ namespace UnityEngine
 			}
 			GameObject last = Camera.main != null ? RestingOn(Camera.main) : null;
 			Print("aim: resting on " + (last != null ? last.name : "nothing") + " (not " + name + ")");
+		}
+
+		static bool Within(Transform t, Transform target)
+		{
+			for (; t != null; t = t.parent) if (t == target) return true;
+			return false;
 		}
 
 		static GameObject RestingOn(Camera cam)
