@@ -92,7 +92,7 @@ public class ConCounterMain : MonoBehaviour {
 	
 	void Pulse() {
 		iTween.PunchScale(trPrime.gameObject, 
-			iTween.Hash("amount", Vector3.one*0.2f, "time", 0.5f, "oncomplete", "ApplyPrime"));
+			iTween.Hash("amount", Vector3.one*0.2f, "time", 0.5f, "oncomplete", "ApplyPrime", "oncompletetarget", gameObject));
 	}
 	
 	void ApplyPrime() {

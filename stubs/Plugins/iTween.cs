@@ -2,10 +2,10 @@
  * Replacement for the iTween tweening plug-in, written from the game's calls only. Each tween is a
  * component added to the object it animates, so it runs in that object's Update and dies with it.
  * Arguments come in a Hashtable built by Hash; numbers may be boxed as int, float or double.
- * Callbacks (onupdate, oncomplete) are sent by name to every script on the tweened object; a
- * missing receiver is skipped. A new tween that writes the same property (scale, rotation or one
- * named colour) of an object stops the older ones there; punches and shakes then return to where
- * they began, as they do when they finish or are stopped.
+ * Callbacks (onupdate, oncomplete) are sent by name to every script on the tweened object (oncomplete
+ * to "oncompletetarget" where given); a missing receiver is skipped. A new tween that writes the
+ * same property (scale, rotation or one named colour) of an object stops the older ones there;
+ * punches and shakes then return to where they began, as they do when they finish or are stopped.
  */
 using System;
 using System.Collections;
@@ -34,6 +34,7 @@ public class iTween : MonoBehaviour {
 	LoopType loop;
 	string onUpdate, onComplete;
 	object onUpdateParams, onCompleteParams;
+	GameObject onCompleteTarget;
 
 	float fromF, toF;
 	Vector3 fromV, toV, amount;
@@ -152,6 +153,7 @@ public class iTween : MonoBehaviour {
 		t.onUpdateParams = args["onupdateparams"];
 		t.onComplete = args["oncomplete"] as string;
 		t.onCompleteParams = args["oncompleteparams"];
+		t.onCompleteTarget = args["oncompletetarget"] as GameObject ?? target;
 		t.lastReal = Time.realtimeSinceStartup;
 		return t;
 	}
@@ -210,7 +212,8 @@ public class iTween : MonoBehaviour {
 		if (finished) {
 			done = true;
 			Destroy(this);
-			Send(onComplete, onCompleteParams);
+			if (!string.IsNullOrEmpty(onComplete) && onCompleteTarget)
+				onCompleteTarget.SendMessage(onComplete, onCompleteParams, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 
