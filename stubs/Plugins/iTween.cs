@@ -4,7 +4,8 @@
  * Arguments come in a Hashtable built by Hash; numbers may be boxed as int, float or double.
  * Callbacks (onupdate, oncomplete) are sent by name to every script on the tweened object (oncomplete
  * to "oncompletetarget" where given); a missing receiver is skipped. A new tween that writes the
- * same property (scale, rotation or one named colour) of an object stops the older ones there;
+ * same property (scale, rotation or one named colour) of an object stops the older ones there,
+ * unless one of the same kind with the same arguments is running (then the new one is dropped);
  * punches and shakes then return to where they began, as they do when they finish or are stopped.
  */
 using System;
@@ -136,10 +137,14 @@ public class iTween : MonoBehaviour {
 	static iTween Launch(GameObject target, string kind, string family, Hashtable args) {
 		if (target == null)
 			return null;
-		if (family != null)
+		if (family != null) {
+			foreach (iTween old in target.GetComponents<iTween>())
+				if (old.family == family && !old.done && old.kind == kind && Same(old.args, args))
+					return null;
 			foreach (iTween old in target.GetComponents<iTween>())
 				if (old.family == family)
 					old.Kill();
+		}
 		iTween t = target.AddComponent<iTween>();
 		t.kind = kind;
 		t.family = family;
@@ -156,6 +161,15 @@ public class iTween : MonoBehaviour {
 		t.onCompleteTarget = args["oncompletetarget"] as GameObject ?? target;
 		t.lastReal = Time.realtimeSinceStartup;
 		return t;
+	}
+
+	static bool Same(Hashtable a, Hashtable b) {
+		if (a.Count != b.Count)
+			return false;
+		foreach (DictionaryEntry e in a)
+			if (!b.Contains(e.Key) || !Equals(e.Value, b[e.Key]))
+				return false;
+		return true;
 	}
 
 	static float Num(object o, float missing) {
