@@ -36,7 +36,8 @@ namespace UnityEngine
         public static float Exp(float p) { return (float)Math.Exp(p); }
         public static float Log(float f) { return (float)Math.Log(f); }
         public static float Log(float f, float p) { return (float)Math.Log(f, p); }
-        public static float Round(float f) { return (float)Math.Round(f); }
+        // + 0f turns -0 into 0, which Unity's runtime prints as "0" (this one prints "-0").
+        public static float Round(float f) { return (float)Math.Round(f) + 0f; }
         public static int RoundToInt(float f) { return (int)Math.Round(f); }
         public static float Floor(float f) { return (float)Math.Floor(f); }
         public static int FloorToInt(float f) { return (int)Math.Floor(f); }
