@@ -317,7 +317,7 @@ public class Nodule : MonoBehaviour {
 			preys.Add(terminals[ti].GetNeighbourAway(true, len));
 			// PingPong bounces the index across the chosen terminals, so with three terminals ti
 			// runs 1, 2, 1, 0, 1, 2 and each gets picked in turn.
-			ti++; ti = (int) Mathf.PingPong(ti, terminals.Count - 1);
+			ti = (int) Mathf.PingPong(sl + 1, terminals.Count - 1);
 			// Each time the walk returns to a pass point, the step count rises by one, so later
 			// picks come from further up toward the root.
 			if (ti % terminals.Count-1 == 0) len++;

@@ -334,6 +334,9 @@ public class LevelTests
 		Nodule[] marked = O.nodAll.Where(n => n.wither && n.poisoned).ToArray();
 		Assert.InRange(marked.Length, 1, 3);
 		Assert.Contains(Nodule.GetTerminals()[0], marked);
+		// The picks bounce over the three longest tips (0 1 2 1 0), climbing toward the root.
+		var tips = Nodule.GetTerminals();
+		Assert.Equal(tips[0].GetNeighbourAway(true, 2), Nodule.GetNodsFromLongestTerminals(5)[4]);
 
 		// Stepping skips the types the rule set keeps from the player.
 		GameSession.ME.ruleset.GetFruitStat(FruitType.Flower).nonPlayerControlled = true;
