@@ -210,12 +210,12 @@ public class Overlord : MonoBehaviour
         if (censusPending)
             Census();
         // Victory is tested before defeat, so reaching the goal and losing all health in one frame
-        // concludes twice.
+        // concludes once, as a victory.
         if (isConcludable)
         {
             if (nectar >= nectarGoal)
                 Victory();
-            if (percHE <= 0)
+            else if (percHE <= 0)
                 Defeat();
         }
     }
