@@ -391,10 +391,10 @@ public class WormGate : MonoBehaviour
 	void PlaceAll(){
 		bool somegone = false;
 		List<Nodule> terms = Nodule.GetTerminals(true);
-		// Keeps only the last tips, as many as there are gates; e.g. 10 tips and 3 gates leaves
-		// the last 3.
+		// Keeps only the newest tips (the list runs newest first), as many as there are gates; e.g.
+		// 10 tips and 3 gates leaves the first 3.
 		if(terms.Count>ALL.Count)
-			terms.RemoveRange(0,terms.Count-ALL.Count);
+			terms.RemoveRange(ALL.Count,terms.Count-ALL.Count);
 		if(terms.Count<1)
 			return;
 		foreach(WormGate one in ALL){
