@@ -150,9 +150,9 @@ public class ConclusionMenu : MonoBehaviour {
                 break;
             case 2:
                 _rec = Overlord.ME.levelRecord;
-                // Formats the time as minutes:seconds. Example: 125.4 gives "2:05", since the
-                // seconds are rounded by the 00 format.
-                _timeString = string.Format("{0:0}:{1:00}", Mathf.Floor(_rec.time / 60), _rec.time % 60);
+                // Formats the time as minutes:seconds. Example: 125.4 gives "2:05" and 119.6 gives
+                // "1:59", since the seconds are floored.
+                _timeString = string.Format("{0:0}:{1:00}", Mathf.Floor(_rec.time / 60), Mathf.Floor(_rec.time % 60));
                 Phase1to2();
                 SlowMo();
                 // Pause is set and broadcast only on entering phase 2; the tweens use
