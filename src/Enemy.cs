@@ -175,6 +175,8 @@ public class Enemy : MonoBehaviour
 
 	public void FallDueToLostFooting ()
 	{
+		// A crawler that burrowed at the root has already fallen: no flea release, no kill.
+		if(fallen)return;
 		if(GetComponent<FleaSpawner>())
 			GetComponent<FleaSpawner>().Release(30-crawl.takenSteps);
 		Fall();
