@@ -13,7 +13,8 @@ public class FleaBag : MonoBehaviour
 	}
 	
 	public bool Add (EMoveBuzz flea){
-		if(hasRoom)
+		// A bag disabled by its carrier's fall takes no fleas.
+		if(enabled && hasRoom)
 		{
 			// A flea belongs to one bag at a time; adding moves it out of its old bag first.
 			if(flea.fleabag) flea.fleabag.Remove(flea);
