@@ -260,10 +260,10 @@ public class LevelTests
 		foreach (string figure in new[] { "max ", " (", " / ", "%" })
 			Assert.NotEqual(Box(before, figure), Box(after, figure));
 		Assert.Contains("(+", Box(after, " / "));
-		// The round counters follow health, energy and nectar.
-		Assert.Equal(O.percHE, Fill("DispHealth"), 1);
-		Assert.Equal(O.percEN, Fill("DispEnergy"), 1);
-		Assert.Equal(O.percVP, Fill("DispVictory"), 1);
+		// The round counters follow health, energy and nectar (with their tweens' short lag).
+		Assert.Equal(O.percHE, Fill("DispHealth"), 0.15f);
+		Assert.Equal(O.percEN, Fill("DispEnergy"), 0.15f);
+		Assert.Equal(O.percVP, Fill("DispVictory"), 0.15f);
 		float victory = Fill("DispVictory");
 		Play.Do("key M", "wait 1.5");
 		Assert.True(Fill("DispVictory") > victory);

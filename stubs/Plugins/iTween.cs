@@ -137,14 +137,6 @@ public class iTween : MonoBehaviour {
 	static iTween Launch(GameObject target, string kind, string family, Hashtable args) {
 		if (target == null)
 			return null;
-		if (family != null) {
-			foreach (iTween old in target.GetComponents<iTween>())
-				if (old.family == family && !old.done && old.kind == kind && Same(old.args, args))
-					return null;
-			foreach (iTween old in target.GetComponents<iTween>())
-				if (old.family == family)
-					old.Kill();
-		}
 		iTween t = target.AddComponent<iTween>();
 		t.kind = kind;
 		t.family = family;
@@ -187,6 +179,27 @@ public class iTween : MonoBehaviour {
 				transform.localRotation = fromQ;
 		}
 		Destroy(this);
+	}
+
+	// When it starts, a tween ends the older ones that write the same property, or gives way to
+	// an older one with the same arguments.
+	void Start() {
+		if (family == null)
+			return;
+		foreach (iTween old in GetComponents<iTween>()) {
+			if (old == this)
+				break;
+			if (old.family == family && !old.done && old.kind == kind && Same(old.args, args)) {
+				Kill();
+				return;
+			}
+		}
+		foreach (iTween old in GetComponents<iTween>()) {
+			if (old == this)
+				break;
+			if (old.family == family)
+				old.Kill();
+		}
 	}
 
 	void Update() {
