@@ -100,13 +100,13 @@ public class LevelTests
 
 		Vector3 at = player.position;
 		Play.Do("hold W", "wait 0.5", "release W", "wait 0.3");
-		Assert.True(Vector3.Dot(player.position - at, player.forward) > 2);
+		Assert.True(Vector3.Dot(player.position - at, player.TransformDirection(Vector3.forward)) > 2);
 		at = player.position;
 		Play.Do("hold D", "wait 0.5", "release D", "wait 0.3");
-		Assert.True(Vector3.Dot(player.position - at, player.right) > 2);
+		Assert.True(Vector3.Dot(player.position - at, player.TransformDirection(Vector3.right)) > 2);
 		at = player.position;
 		Play.Do("look 0 0 5", "wait 0.5");
-		Assert.True(Vector3.Dot(player.position - at, player.forward) > 1);
+		Assert.True(Vector3.Dot(player.position - at, player.TransformDirection(Vector3.forward)) > 1);
 
 		Play.Do("hold Mouse1", "wait 1");
 		Assert.True(Time.timeScale < 0.5f && Camera.main.fieldOfView < 40, "zoomed: " + Time.timeScale);

@@ -487,7 +487,6 @@ namespace UnityEngine
 			if (!buttons.TryGetValue(name, out var keys)) throw new ArgumentException("Input Button " + name + " is not setup.");
 			return keys;
 		}
-		public static bool GetButton(string name) { return Button(name).Any(held.Contains); }
 		public static bool GetButtonDown(string name) { return Button(name).Any(down.Contains); }
 		public static bool GetButtonUp(string name) { return Button(name).Any(up.Contains); }
 
@@ -513,6 +512,5 @@ namespace UnityEngine
 		public static implicit operator int(LayerMask mask) { return mask.value; }
 		public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
 		public static int NameToLayer(string layerName) { return Array.IndexOf(names, layerName); }
-		public static string LayerToName(int layer) { return names[layer] ?? ""; }
 	}
 }

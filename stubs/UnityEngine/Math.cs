@@ -29,22 +29,17 @@ namespace UnityEngine
         public static float Sin(float f) { return (float)Math.Sin(f); }
         public static float Cos(float f) { return (float)Math.Cos(f); }
         public static float Tan(float f) { return (float)Math.Tan(f); }
-        public static float Atan(float f) { return (float)Math.Atan(f); }
         public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
         public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
         public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
-        public static float Exp(float p) { return (float)Math.Exp(p); }
         public static float Log(float f) { return (float)Math.Log(f); }
         public static float Log(float f, float p) { return (float)Math.Log(f, p); }
         // + 0f turns -0 into 0, which Unity's runtime prints as "0" (this one prints "-0").
         public static float Round(float f) { return (float)Math.Round(f) + 0f; }
         public static int RoundToInt(float f) { return (int)Math.Round(f); }
         public static float Floor(float f) { return (float)Math.Floor(f); }
-        public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-        public static float Ceil(float f) { return (float)Math.Ceiling(f); }
         public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
         public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
-        public static bool Approximately(float a, float b) { return Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), Epsilon * 8f); }
 
         public static float SmoothStep(float from, float to, float t)
         {
@@ -452,17 +447,6 @@ namespace UnityEngine
             };
         }
 
-        // OpenGL-style projection: camera looks down -z, depth maps to [-1, 1].
-        public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)
-        {
-            float f = 1f / (float)Math.Tan(fov * Mathf.Deg2Rad * 0.5f);
-            return new Matrix4x4
-            {
-                m00 = f / aspect, m11 = f,
-                m22 = (zFar + zNear) / (zNear - zFar), m23 = 2f * zFar * zNear / (zNear - zFar),
-                m32 = -1f
-            };
-        }
 
         // Zero when the matrix cannot be inverted.
         public Matrix4x4 inverse
@@ -503,12 +487,6 @@ namespace UnityEngine
             return new Vector3(m00 * p.x + m01 * p.y + m02 * p.z + m03,
                                m10 * p.x + m11 * p.y + m12 * p.z + m13,
                                m20 * p.x + m21 * p.y + m22 * p.z + m23);
-        }
-        public Vector3 MultiplyVector(Vector3 v)
-        {
-            return new Vector3(m00 * v.x + m01 * v.y + m02 * v.z,
-                               m10 * v.x + m11 * v.y + m12 * v.z,
-                               m20 * v.x + m21 * v.y + m22 * v.z);
         }
 
         public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
@@ -606,14 +584,13 @@ namespace UnityEngine
         public override string ToString() { return "Origin: " + o + ", Dir: " + d; }
     }
 
-    // One shared generator; set seed (or call InitState) to repeat a run.
+    // One shared generator; set seed to repeat a run.
     public static class Random
     {
         static int s = Environment.TickCount;
         static System.Random rng = new System.Random(s);
 
-        public static int seed { get { return s; } set { InitState(value); } }
-        public static void InitState(int newSeed) { s = newSeed; rng = new System.Random(newSeed); }
+        public static int seed { get { return s; } set { s = value; rng = new System.Random(value); } }
 
         // 0 to 1, both ends included.
         public static float value { get { return rng.Next(16777217) / 16777216f; } }
@@ -645,17 +622,6 @@ namespace UnityEngine
                     Vector3 v = insideUnitSphere;
                     float m = v.sqrMagnitude;
                     if (m > 1e-4f) return v / Mathf.Sqrt(m);
-                }
-            }
-        }
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                while (true)
-                {
-                    Vector2 v = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
-                    if (v.sqrMagnitude <= 1f) return v;
                 }
             }
         }

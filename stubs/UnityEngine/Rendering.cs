@@ -60,7 +60,6 @@ namespace UnityEngine
 		public bool enabled = true;
 		[SerializeField] Material mat;
 		[NonSerialized] bool ownMaterial;
-		public Material sharedMaterial { get { return mat; } set { mat = value; ownMaterial = false; } }
 		/// Like Unity, the first read makes this renderer its own copy of a shared material.
 		public Material material
 		{
@@ -87,7 +86,6 @@ namespace UnityEngine
 	{
 		Dictionary<string, Color> colors = new Dictionary<string, Color>();
 		Dictionary<string, float> floats = new Dictionary<string, float>();
-		public Texture mainTexture;
 		public Vector2 mainTextureScale = new Vector2(1, 1), mainTextureOffset;
 
 		public Material(string name) { this.name = name; }
@@ -96,16 +94,13 @@ namespace UnityEngine
 			name = source.name + " (Instance)";
 			colors = new Dictionary<string, Color>(source.colors);
 			floats = new Dictionary<string, float>(source.floats);
-			mainTexture = source.mainTexture;
 			mainTextureScale = source.mainTextureScale;
 			mainTextureOffset = source.mainTextureOffset;
 		}
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Color GetColor(string propertyName) { return colors.TryGetValue(propertyName, out var c) ? c : Color.clear; }
 		public void SetColor(string propertyName, Color color) { colors[propertyName] = color; }
-		public float GetFloat(string propertyName) { return floats.TryGetValue(propertyName, out var f) ? f : 0f; }
 		public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
-		public bool HasProperty(string propertyName) { return colors.ContainsKey(propertyName) || floats.ContainsKey(propertyName); }
 	}
 
 	public class Light : Behaviour
@@ -192,8 +187,6 @@ namespace UnityEngine
 				}
 		}
 
-		public void Apply() { }
-
 		public byte[] EncodeToPNG()
 		{
 			var raw = new MemoryStream();
@@ -248,13 +241,7 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1f, pitch = 1f, minDistance = 1f, maxDistance = 500f;
 		public bool loop;
-		[NonSerialized] float startedAt = -1f;
-		public void Play() { startedAt = Time.time; }
-		public void Stop() { startedAt = -1f; }
-		public bool isPlaying
-		{
-			get { return startedAt >= 0f && clip != null && (loop || (Time.time - startedAt) * Mathf.Abs(pitch) < clip.length); }
-		}
+		public void Play() { }
 	}
 
 	public class AudioListener : Behaviour
