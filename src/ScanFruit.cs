@@ -60,6 +60,7 @@ public class ScanFruit : MonoBehaviour {
         size = 0;
 
         GMessenger.AddListener<GameObject>(GameEvent.Victory, OnVictory);
+        GMessenger.AddListener<GameObject>(GameEvent.Defeat, OnDefeat);
     }
 
     void Update() {

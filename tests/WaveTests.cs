@@ -127,6 +127,9 @@ public class WaveTests
 		Assert.True(Overlord.ME.levelConcluded);
 		Assert.False(Overlord.ME.levelVictory);
 		Assert.True(Overlord.ME.weather.IsInvoking("Rain"));
+		// The scan counter stays hidden over the conquered fruits.
+		Assert.Contains("aim: resting on FruitSocket", Play.Do("aim FruitSocket(Clone)", "wait 1.5"));
+		Assert.Equal(Vector3.zero, GameObject.Find("ScanFruit").transform.localScale);
 		string screen = Play.Screen();
 		Assert.Contains("Label Press SPACE", screen);
 		Assert.Contains("Label DEFEAT", screen);
