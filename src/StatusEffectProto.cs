@@ -18,10 +18,7 @@ public class StatusEffectProto : MonoBehaviour {
 	/// Cumulative adds time to what is left.
 	/// </summary>
 	public void Apply(float time, StatusEffectApplyType type) {
-		if (type == StatusEffectApplyType.Cumulative)
-			timeLeft += time;
-		else
-			timeLeft = Mathf.Max(timeLeft, time);
+		timeLeft += time;
 		if (!running && timeLeft > 0) {
 			running = true;
 			Begin();

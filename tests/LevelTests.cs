@@ -254,7 +254,9 @@ public class LevelTests
 		Play.ToLevel();
 		string before = Play.Do("wait 8", "screen");
 		Assert.Contains("Box 100%", before);
-		Play.Do("wait 6", "hold LeftShift", "key C", "release LeftShift", "key M", "key M", "key B", "key B",
+		Play.Do("wait 6");
+		Play.Cheats();
+		Play.Do("key M", "key M", "key B", "key B",
 			"aim FruitSocket(Clone)", "frames 15", "key Alpha2", "wait 16");
 		string after = Play.Screen();
 		foreach (string figure in new[] { "max ", " (", " / ", "%" })

@@ -108,7 +108,7 @@ public class MenuTests
 		Assert.DoesNotContain("Button Quit", screen);
 		Play.Do("key F4", "frames 1");
 		Assert.True(Host.Running);
-		Assert.Contains("Label cheatmode", Play.Do("hold LeftShift", "key C", "release LeftShift", "frames 1", "screen"));
+		Assert.Contains("Label cheatmode", Play.Cheats() + Play.Do("frames 1", "screen"));
 		Play.Do("hold LeftShift", "key F4");
 		Assert.False(Host.Running);
 		Assert.True(File.Exists(Documents("UserPrefs.xml")));

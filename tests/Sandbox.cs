@@ -68,6 +68,9 @@ public static class Play
 
 	public static string Screen() { return Do("screen"); }
 
+	/// Shift+C: cheats on.
+	public static string Cheats() { return Do("hold LeftShift", "key C", "release LeftShift"); }
+
 	/// From the main menu into a level: tutorials off, the given difficulty, round length and shape.
 	public static void ToLevel(string difficulty = "Balanced", string length = "normal", string shape = "Bonsai")
 	{

@@ -7,7 +7,7 @@ using Xunit;
 
 public class ToolsTests
 {
-	static void CheatsOn() { Play.Do("wait 1", "hold LeftShift", "key C", "release LeftShift"); }
+	static void CheatsOn() { Play.Do("wait 1"); Play.Cheats(); }
 
 	static int Count(string text, string what) { return Regex.Matches(text, Regex.Escape(what)).Count; }
 

@@ -18,7 +18,6 @@ public class WaveTests
 		return cond();
 	}
 
-	static void Cheats() { Play.Do("hold LeftShift", "key C", "release LeftShift"); }
 
 	static WormGate FirstGate() { return WormGate.ALL.OrderBy(g => g.timeToNextWave).First(); }
 
@@ -55,7 +54,7 @@ public class WaveTests
 	{
 		Play.Start();
 		Play.ToLevel();
-		Cheats();
+		Play.Cheats();
 		Play.Do("wait 20");
 		Assert.Contains("Box 100%", Play.Screen());
 		Play.Do("key B", "key B", "key B");
@@ -82,7 +81,7 @@ public class WaveTests
 	{
 		Play.Start();
 		Play.ToLevel();
-		Cheats();
+		Play.Cheats();
 		Play.Do("wait 10", "key F", "key F", "key G", "key G", "wait 3");
 		List<Enemy> enemies = Overlord.ME.enemyAll.ToList();
 		Overlord first = Overlord.ME;
@@ -122,7 +121,7 @@ public class WaveTests
 	{
 		Play.Start();
 		Play.ToLevel();
-		Cheats();
+		Play.Cheats();
 		Play.Do("wait 10", "key L", "wait 4");
 		Assert.True(Overlord.ME.levelConcluded);
 		Assert.False(Overlord.ME.levelVictory);
@@ -145,7 +144,7 @@ public class WaveTests
 	{
 		Play.Start();
 		Play.ToLevel();
-		Cheats();
+		Play.Cheats();
 		Play.Do("wait 15");
 		// A crawler reaching the root adds its poison and burrows: no kill.
 		Enemy worm = Enemy.Make(Overlord.ME.nodAll.Find(n => n.generation == 5), EnemyType.Mealworm);
@@ -232,7 +231,7 @@ public class WaveTests
 	{
 		Play.Start();
 		Play.ToLevel();
-		Cheats();
+		Play.Cheats();
 		Play.Do("wait 10", "key K", "wait 5");
 		foreach (float time in new[] { 119.6f, 59.6f, 125.4f, 0.4f })
 		{

@@ -310,7 +310,7 @@ namespace UnityEngine
 			StandInScreen.EndPass();
 			RunDestroys();
 			if (pendingLevel >= 0) { int level = pendingLevel; pendingLevel = -1; LoadNow(level); }
-			if (quitRequested) QuitNow();
+			if (quitRequested) Quit();
 		}
 
 		internal static void LoadNow(int level)
@@ -331,7 +331,7 @@ namespace UnityEngine
 				if (!c.destroyed && !c.go.template && !c.awoken && c.go.activeInHierarchy) AwakeComponent(c);
 		}
 
-		static void QuitNow()
+		internal static void Quit()
 		{
 			quitRequested = false;
 			foreach (var go in objects.ToArray())
@@ -340,7 +340,6 @@ namespace UnityEngine
 			running = false;
 		}
 
-		internal static void Quit() { QuitNow(); }
 	}
 
 	public static class Time

@@ -201,10 +201,10 @@ namespace UnityEngine
 		public static void EndPass()
 		{
 			Current = building;
-			foreach (string c in clicks) Console.WriteLine("click: nothing shows \"" + c + "\"");
-			if (type != null) Console.WriteLine("type: no text field " + typeN + " shows");
-			if (slideN > 0) Console.WriteLine("slide: no slider " + slideN + " shows");
-			if (hoverUnchecked && !hoverSeen) Console.WriteLine("hover: nothing shows \"" + hover + "\"");
+			foreach (string c in clicks) Host.Print("click: nothing shows \"" + c + "\"");
+			if (type != null) Host.Print("type: no text field " + typeN + " shows");
+			if (slideN > 0) Host.Print("slide: no slider " + slideN + " shows");
+			if (hoverUnchecked && !hoverSeen) Host.Print("hover: nothing shows \"" + hover + "\"");
 			hoverUnchecked = false;
 			clicks.Clear(); type = null; slideN = 0;
 			if (layoutDepth != 0 && !unbalancedReported) { unbalancedReported = true; Debug.LogWarning("GUILayout: Begin and End calls do not balance (" + layoutDepth + ")"); }

@@ -353,13 +353,6 @@ namespace UnityEngine
 
 		public static Object Clone(Object original, Vector3? position, Quaternion? rotation)
 		{
-			if (original is ScriptableObject so)
-			{
-				var copy = (ScriptableObject)Activator.CreateInstance(so.GetType(), true);
-				CopyFields(so, copy, new Dictionary<Object, Object>());
-				copy.name = so.name + "(Clone)";
-				return copy;
-			}
 			GameObject root = original as GameObject ?? ((Component)original).gameObject;
 			var map = new Dictionary<Object, Object>();
 			GameObject cloneRoot = CloneObjects(root, null, map);
@@ -446,8 +439,7 @@ namespace UnityEngine
 				return copy;
 			}
 			var obj = Activator.CreateInstance(t, true);
-			foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public))
-				if (!f.IsNotSerialized && Copyable(f.FieldType)) f.SetValue(obj, CopyValue(f.GetValue(value), map));
+			CopyFields(value, obj, map);
 			return obj;
 		}
 	}
