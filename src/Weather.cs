@@ -131,9 +131,9 @@ public class Weather : MonoBehaviour {
 	}
 
 	private Vector3 GetNextPos(int seqIndex = 0, int stepMin = 3, int stepMax = 9) {
-		// Steps 3 to 8 nodes ahead and wraps: with nodCount 20, index 17 plus 5 gives Repeat(22,
-		// 19) = 3.
-		spawnIndexes[seqIndex] = (int)Mathf.Repeat(spawnIndexes[seqIndex] + Random.Range(stepMin, stepMax), Overlord.ME.nodCount-1);
+		// Steps 3 to 8 nodes ahead and wraps: with 20 nodules in nodAll, index 17 plus 5 gives
+		// Repeat(22, 20) = 2.
+		spawnIndexes[seqIndex] = (int)Mathf.Repeat(spawnIndexes[seqIndex] + Random.Range(stepMin, stepMax), Overlord.ME.nodAll.Count);
 		return Overlord.ME.nodAll[spawnIndexes[seqIndex]].middle;
 	}
 

@@ -98,7 +98,8 @@ public class ToolsTests
 			CheatsOn();
 			Play.ToLevel();
 			Play.Do("key Escape", "wait 1", "click Edit Rules", "frames 2");
-			Assert.Contains("Box Rules Editor", Play.Screen());
+			// Every control of the editor shows at full alpha.
+			Assert.Matches("\nBox Rules Editor\n((?!.*alpha).*\n)*Button Exit Editor\n", Play.Screen());
 			Play.Do("click Fruits", "frames 2", "type 2 50", "frames 2");
 			Play.Do("click Levels", "frames 2", "click 1", "frames 2", "type 6 4000", "frames 2");
 			Play.Do("click Enemies", "frames 2", "click Rhino", "frames 2", "type 6 77", "frames 2");

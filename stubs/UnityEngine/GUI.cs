@@ -187,15 +187,20 @@ namespace UnityEngine
 		{
 			building = new List<Shown>();
 			GUI.tooltip = "";
-			GUI.color = Color.white;
-			GUI.matrix = Matrix4x4.identity;
-			GUI.skin = null;
 			GUI.depth = 0;
 			layoutDepth = textFields = sliders = 0;
 			hoverSeen = false;
 			clicks = pendingClicks; pendingClicks = new List<string>();
 			typeN = pendingTypeN; type = pendingType; pendingTypeN = 0; pendingType = null;
 			slideN = pendingSlideN; slide = pendingSlide; pendingSlideN = 0;
+		}
+
+		// Each behaviour's OnGUI starts from the default colour, matrix and skin, as in the engine.
+		public static void BeginScript()
+		{
+			GUI.color = Color.white;
+			GUI.matrix = Matrix4x4.identity;
+			GUI.skin = null;
 		}
 
 		public static void EndPass()
