@@ -1,5 +1,5 @@
 // Plays the part of the Unity player: registers the game's scenes and settings, loads scene 0 and
-// runs frames from the player's commands (DESIGN.md), read from FILE or else standard input.
+// runs frames from the player's commands (README.md), read from FILE or else standard input.
 using System;
 using System.IO;
 using UnityEngine;

@@ -11,7 +11,6 @@ using UnityEngine;
 public static class GameScenes
 {
 	static GUISkin skin;
-	static Material tinted;
 
 	public static void Register()
 	{
@@ -33,7 +32,7 @@ public static class GameScenes
 		Host.AddAxis("Gamepad Look Y");
 	}
 
-	// ---- placeholders ----
+	#region placeholders
 	static Texture2D Tex(string name) { return new Texture2D(4, 4) { name = name }; }
 
 	static Material Mat(string name, Color tint)
@@ -44,8 +43,10 @@ public static class GameScenes
 		return m;
 	}
 
+	/// <summary>
 	/// Fills the component's empty art fields (textures, texture arrays, skins, audio clips) with
 	/// blank placeholders named after the field.
+	/// </summary>
 	static T Art<T>(T c) where T : Component
 	{
 		foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance))
@@ -86,7 +87,9 @@ public static class GameScenes
 		return go;
 	}
 
+	/// <summary>
 	/// An object that shows something: a renderer with its own tinted material.
+	/// </summary>
 	static GameObject Shape(string name, Transform parent = null, float x = 0, float y = 0, float z = 0)
 	{
 		var go = Obj(name, parent, x, y, z);
@@ -101,7 +104,9 @@ public static class GameScenes
 		return cam;
 	}
 
-	// ---- every scene ----
+	#endregion
+
+	#region every scene
 	static void Session()
 	{
 		Obj("GameSession").AddComponent<GameSession>();
@@ -128,7 +133,9 @@ public static class GameScenes
 
 	static void Credits() { MenuScene<Credits>("Credits"); }
 
-	// ---- the game level ----
+	#endregion
+
+	#region the game level
 	static Transform branchFab, socketFab, gateFab, cystFab;
 	static ProtoFruit[] fruitFabs;
 	static Enemy[] enemyFabs;
@@ -219,7 +226,9 @@ public static class GameScenes
 		Art(Obj("AClips").AddComponent<AClips>());
 	}
 
+	/// <summary>
 	/// A round HUD counter: background, primary and secondary fill and a threshold ring.
+	/// </summary>
 	static void Counter(string name, Transform parent, float x)
 	{
 		var counter = Obj(name, parent, x);
@@ -312,4 +321,5 @@ public static class GameScenes
 
 		optionFab = Host.Template(Shape("DialOption")).AddComponent<DialOption>();
 	}
+	#endregion
 }

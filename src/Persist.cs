@@ -1,10 +1,9 @@
 /*
  * Saves objects as XML files in the game's Documents folder (the one screenshots go to) and reads
- * them back. A file that is missing or does not read as the asked type gives null.
+ * them back.
  */
 using System.IO;
 using System.Xml.Serialization;
-using UnityEngine;
 
 public static class Persist {
 
@@ -25,18 +24,9 @@ public static class Persist {
 	}
 
 	public static object deserializeObjectFromFile(string filename, System.Type type) {
-		string path = pathForDocumentsFile(filename);
-		if (!File.Exists(path))
-			return null;
-		try {
-			XmlSerializer serializer = new XmlSerializer(type);
-			using (StreamReader reader = new StreamReader(path)) {
-				return serializer.Deserialize(reader);
-			}
-		} catch (System.InvalidOperationException e) {
-			// The serializer wraps every XML or type mismatch in this exception.
-			Debug.LogWarning(filename + " does not read as " + type.Name + ": " + (e.InnerException ?? e).Message);
-			return null;
+		XmlSerializer serializer = new XmlSerializer(type);
+		using (StreamReader reader = new StreamReader(pathForDocumentsFile(filename))) {
+			return serializer.Deserialize(reader);
 		}
 	}
 }

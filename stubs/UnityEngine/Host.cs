@@ -1,5 +1,5 @@
 // Plain stand-in for the Unity player: the build settings a game registers (scenes, layers, input
-// buttons and axes), the data folder, the output, and the player's commands (DESIGN.md) that run
+// buttons and axes), the data folder, the output, and the player's commands (README.md) that run
 // frames and press keys, GUI controls and the mouse.
 using System;
 using System.Collections.Generic;
