@@ -315,12 +315,12 @@ public class ToolsTests
 		Transform warm = o.seasons.transform.Find("LightWarm");
 		Quaternion r = warm.rotation;
 		Play.Do("wait 1");
-		Assert.Equal(0f, Quaternion.Angle(r, warm.rotation));
+		Assert.True(Quaternion.Dot(r, warm.rotation) > 0.999999f);
 		Assert.False(o.weather.snow);
 		for (int i = 0; i < 9; i++) Play.Do("key M");
 		r = warm.rotation;
 		Play.Do("wait 6");
-		Assert.True(Quaternion.Angle(r, warm.rotation) > 10);
+		Assert.True(Quaternion.Dot(r, warm.rotation) < 0.996f);
 		Assert.True(o.weather.snow);
 		Play.Do("hold Mouse1", "wait 1");
 		Assert.True(ScreenOverlay.ME.zoom > 0.5f);

@@ -182,7 +182,7 @@ public class WaveTests
 		gate.waves = new List<StatWave> { wave };
 		gate.timeToNextWave = 0;
 		// Mealworms and Camoubugs cost 10 each: the wave spawns until the credit is spent.
-		int expected = Mathf.CeilToInt((int)(Overlord.ME.biohazzard * 10f / 3f) / 10f);
+		int expected = (int)Math.Ceiling((int)(Overlord.ME.biohazzard * 10f / 3f) / 10f);
 		Play.Do("wait 3");
 		Assert.Equal(1, gate.waveCount);
 		List<EnemyType> types = Overlord.ME.enemyAll.Select(e => e.enemytype).ToList();

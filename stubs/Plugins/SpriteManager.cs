@@ -1,7 +1,7 @@
 /*
  * Replacement for the SpriteManager plug-in (billboard sprites drawn in batches by a shared
  * manager), written from the game's calls only. The manager keeps its sprites, and each sprite
- * follows its client object's position and holds its size, UVs, colour and billboard rotation.
+ * holds its size, colour and billboard rotation.
  * Nothing is drawn: the stand-in renderer draws nothing.
  */
 using System.Collections.Generic;
@@ -12,11 +12,7 @@ namespace SpriteSystem { }
 
 public class Sprite {
 	public SpriteManager manager;
-	public GameObject client;
-	public Vector3 position;
 	public float width, height;
-	public Vector2 lowerLeftUV, uvDimensions;
-	public bool billboarded;
 	public Color color = Color.white;
 	/// <summary>Rotation of a billboarded sprite about the view axis.</summary>
 	public float bbRotation;
@@ -39,24 +35,12 @@ public class SpriteManager : MonoBehaviour {
 			bool billboarded = false) {
 		Sprite s = new Sprite();
 		s.manager = this;
-		s.client = client;
-		s.position = client.transform.position;
 		s.SetSizeXY(width, height);
-		s.lowerLeftUV = lowerLeftUV;
-		s.uvDimensions = uvDimensions;
-		s.billboarded = billboarded;
 		sprites.Add(s);
 		return s;
 	}
 
 	public void RemoveSprite(Sprite sprite) {
 		sprites.Remove(sprite);
-	}
-
-	// Sprites follow their clients; those whose client is gone are dropped.
-	void LateUpdate() {
-		sprites.RemoveAll(s => s.client == null);
-		foreach (Sprite s in sprites)
-			s.position = s.client.transform.position;
 	}
 }

@@ -277,7 +277,6 @@ namespace UnityEngine
 		// ---- frames, levels and quitting ----
 		internal static void Frame()
 		{
-			Time.frameCount++;
 			Time.realtimeSinceStartup += 1f / 60f;
 			Time.deltaTime = Time.timeScale / 60f;
 			Time.time += Time.deltaTime;
@@ -348,7 +347,6 @@ namespace UnityEngine
 		public static float time { get; internal set; }
 		public static float deltaTime { get; internal set; }
 		public static float realtimeSinceStartup { get; internal set; }
-		public static int frameCount { get; internal set; }
 		public static float timeScale { get { return scale; } set { scale = Mathf.Max(0f, value); } }
 	}
 
@@ -395,7 +393,6 @@ namespace UnityEngine
 		}
 		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
 	}
 
 	public static class PlayerPrefs

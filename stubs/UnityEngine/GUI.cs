@@ -10,7 +10,7 @@ using System.Globalization;
 
 namespace UnityEngine
 {
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { MiddleLeft, MiddleRight }
 
 	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
 
@@ -56,17 +56,10 @@ namespace UnityEngine
 
 	public class GUISkin : ScriptableObject
 	{
-		public GUIStyle label = new GUIStyle { name = "label" };
-		public GUIStyle button = new GUIStyle { name = "button" };
-		public GUIStyle box = new GUIStyle { name = "box" };
-		public GUIStyle toggle = new GUIStyle { name = "toggle" };
-		public GUIStyle textField = new GUIStyle { name = "textfield" };
 		public GUIStyle[] customStyles = new GUIStyle[0];
 
 		public GUIStyle GetStyle(string styleName)
 		{
-			foreach (GUIStyle s in new[] { label, button, box, toggle, textField })
-				if (s != null && string.Equals(s.name, styleName, StringComparison.OrdinalIgnoreCase)) return s;
 			if (customStyles != null)
 				foreach (GUIStyle s in customStyles)
 					if (s != null && string.Equals(s.name, styleName, StringComparison.OrdinalIgnoreCase)) return s;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+	public enum ForceMode { Force, Impulse, VelocityChange }
 
 	public class Collider : Component
 	{
@@ -42,19 +42,12 @@ namespace UnityEngine
 	{
 		public bool useGravity = true;
 		public bool isKinematic;
-		public float mass = 1f;
 		public Vector3 velocity, angularVelocity;
 
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
 		{
 			if (isKinematic) return;
-			switch (mode)
-			{
-				case ForceMode.Impulse: velocity += force / mass; break;
-				case ForceMode.VelocityChange: velocity += force; break;
-				case ForceMode.Force: velocity += force / mass * Time.deltaTime; break;
-				default: velocity += force * Time.deltaTime; break;
-			}
+			velocity += mode == ForceMode.Force ? force * Time.deltaTime : force;
 		}
 		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
 		{

@@ -10,7 +10,7 @@ namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60f, depth, nearClipPlane = 0.3f, farClipPlane = 1000f;
+		public float fieldOfView = 60f, depth, nearClipPlane = 0.3f;
 		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
 		public RenderTexture targetTexture;
 		public float fov { get { return fieldOfView; } set { fieldOfView = value; } }
@@ -75,11 +75,9 @@ namespace UnityEngine
 	public class LineRenderer : Renderer
 	{
 		public bool useWorldSpace = true;
-		public Vector3[] positions = new Vector3[0];
-		public float startWidth = 1f, endWidth = 1f;
-		public void SetVertexCount(int count) { Array.Resize(ref positions, Mathf.Max(0, count)); }
-		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
+		public void SetVertexCount(int count) { }
+		public void SetPosition(int index, Vector3 position) { }
+		public void SetWidth(float start, float end) { }
 	}
 
 	public class Material : Object
@@ -105,14 +103,13 @@ namespace UnityEngine
 
 	public class Light : Behaviour
 	{
-		public float intensity = 1f, range = 10f;
+		public float intensity = 1f;
 		public Color color = Color.white;
 	}
 
 	public class ParticleEmitter : Component
 	{
 		[SerializeField] float minEmit = 10, maxEmit = 10, minSz = 0.1f, maxSz = 0.1f, minEn = 3, maxEn = 3, angular, rndAngular;
-		[SerializeField] bool emitting = true;
 		public float minEmission { get { return minEmit; } set { minEmit = value; } }
 		public float maxEmission { get { return maxEmit; } set { maxEmit = value; } }
 		public float minSize { get { return minSz; } set { minSz = value; } }
@@ -121,7 +118,6 @@ namespace UnityEngine
 		public float maxEnergy { get { return maxEn; } set { maxEn = value; } }
 		public float angularVelocity { get { return angular; } set { angular = value; } }
 		public float rndAngularVelocity { get { return rndAngular; } set { rndAngular = value; } }
-		public bool emit { get { return emitting; } set { emitting = value; } }
 		public int particleCount { get; private set; }
 		public void Emit() { particleCount += Mathf.RoundToInt(Random.Range(minEmit, maxEmit)); }
 		public void ClearParticles() { particleCount = 0; }
@@ -148,7 +144,7 @@ namespace UnityEngine
 		public static void DrawIcon(Vector3 center, string name) { }
 	}
 
-	public enum TextureFormat { Alpha8, RGB24, RGBA32, ARGB32 }
+	public enum TextureFormat { RGB24, RGBA32 }
 
 	public class Texture : Object
 	{
