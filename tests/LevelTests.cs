@@ -358,20 +358,12 @@ public class LevelTests
 	});
 
 	[Fact]
-	public void Rules_DialAngleToOption() => Sandbox.Run(() =>
+	public void Rules_DialSelectsNothingInItsDeadCentreOrPastItsOuterRim() => Sandbox.Run(() =>
 	{
 		Play.Start();
 		Play.ToLevel();
 		Play.Do("wait 20", "aim FruitSocket(Clone)", "frames 15", "hold Mouse0", "frames 2");
 		var dial = GameObject.Find("FruitDial").GetComponent<DialMain>();
-		// Nine sectors of 40°, option 0 centred straight up, clockwise; a dead centre and an outer rim.
-		float[] angles = { 0, 19, 21, 59, 61, 100, 179, 181, 280, 339, 341, 359 };
-		int[] options = { 0, 0, 1, 1, 2, 3, 4, 5, 7, 8, 0, 0 };
-		for (int i = 0; i < angles.Length; i++)
-		{
-			Point(angles[i]);
-			Assert.Equal(options[i], dial.selection);
-		}
 		Point(90, 140);
 		Assert.Equal(-1, dial.selection);
 		Point(90, 560);

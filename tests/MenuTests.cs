@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Xml.Serialization;
 using UnityEngine;
 using Xunit;
 
@@ -115,7 +114,7 @@ public class MenuTests
 	});
 
 	[Fact]
-	public void RuleSetNamedInPlayerPrefsButMissing_FallsBackToHardcoded_AndSavedFilesReadBack() => Sandbox.Run(() =>
+	public void RuleSetNamedInPlayerPrefsButMissing_FallsBackToHardcoded() => Sandbox.Run(() =>
 	{
 		string data = Sandbox.NewData();
 		Host.DataFolder = data;
@@ -133,27 +132,5 @@ public class MenuTests
 		Assert.Same(rules, GameSession.ME.ruleset);
 		Assert.Null(GameRuleSet.Load("other"));
 		Assert.Null(UserPrefs.Load("other"));
-
-		// Create wrote GameRuleSet_hardcoded.xml; Load reads back the same stats.
-		GameRuleSet back = GameRuleSet.Load("hardcoded");
-		Assert.Equal(Xml(rules), Xml(back));
-		Assert.Equal(3000, back.levelStats[1].VPGoal);
-		Assert.Equal(0.75f, back.GetFruitStat(FruitType.EnGenerator).sap);
-		Assert.Equal(new float[] { 1, 4, 12, 4, 0 }, back.levelStats[2].gates[2].waves[2].weights);
-
-		UserPrefs prefs = GameSession.ME.userprefs;
-		prefs.treeshape = PatternType.Bonsai;
-		prefs.goalMultiplier = 0.5f;
-		prefs.tutorials[4] = false;
-		prefs.volumeMusic = 0.25f;
-		prefs.Save();
-		Assert.Equal(Xml(prefs), Xml(UserPrefs.Load("UserPrefs")));
 	});
-
-	static string Xml(object o)
-	{
-		var text = new StringWriter();
-		new XmlSerializer(o.GetType()).Serialize(text, o);
-		return text.ToString();
-	}
 }

@@ -1,15 +1,35 @@
 // Test helpers: each test body runs in a fresh load of the engine stand-in, the game and these
 // tests (an AssemblyLoadContext of its own), so every run starts as a new launch of the game with
-// statics of its own, its own output and its own data folder.
+// statics of its own, its own output and its own data folder, removed when the test ends.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Runtime.Loader;
+using System.Threading;
 using UnityEngine;
+using Xunit.Sdk;
+
+[assembly: Sandbox.RemovesData]
 
 public static class Sandbox
 {
+	/// The data folders the running test made; a launch is handed this same instance.
+	static AsyncLocal<List<string>> made = new AsyncLocal<List<string>>();
+
+	/// After each test, pass or fail, removes the data folders it made.
+	[AttributeUsage(AttributeTargets.Assembly)]
+	public class RemovesDataAttribute : BeforeAfterTestAttribute
+	{
+		public override void Before(MethodInfo test) { made.Value = new List<string>(); }
+		public override void After(MethodInfo test)
+		{
+			foreach (string dir in made.Value)
+				if (Directory.Exists(dir)) Directory.Delete(dir, true);
+		}
+	}
+
 	class Launch : AssemblyLoadContext
 	{
 		public Launch() : base(isCollectible: true) { }
@@ -28,6 +48,7 @@ public static class Sandbox
 		try
 		{
 			Assembly tests = launch.LoadFromAssemblyName(typeof(Sandbox).Assembly.GetName());
+			tests.GetType("Sandbox").GetField("made", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, made);
 			MethodBase m = tests.ManifestModule.ResolveMethod(body.Method.MetadataToken);
 			m.Invoke(m.IsStatic ? null : Activator.CreateInstance(m.DeclaringType, true), null);
 		}
@@ -40,6 +61,7 @@ public static class Sandbox
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
+		made.Value?.Add(dir);
 		return dir;
 	}
 }

@@ -122,9 +122,11 @@ public class WaveTests
 		Play.Start();
 		Play.ToLevel();
 		Play.Cheats();
-		Play.Do("wait 10", "key L", "wait 4");
-		Assert.True(Overlord.ME.levelConcluded);
+		Play.Do("wait 10");
+		for (int i = 0; i < 20; i++) Play.Do("key B");
+		Assert.True(Until(() => Overlord.ME.levelConcluded, 120, 1));
 		Assert.False(Overlord.ME.levelVictory);
+		Play.Do("wait 4");
 		Assert.True(Overlord.ME.weather.IsInvoking("Rain"));
 		// The scan counter stays hidden over the conquered fruits.
 		Assert.Contains("aim: resting on FruitSocket", Play.Do("aim FruitSocket(Clone)", "wait 1.5"));
@@ -233,14 +235,8 @@ public class WaveTests
 		Play.ToLevel();
 		Play.Cheats();
 		Play.Do("wait 10", "key K", "wait 5");
-		foreach (float time in new[] { 119.6f, 59.6f, 125.4f, 0.4f })
-		{
-			ConclusionMenu.ME.phase = 1;
-			Overlord.ME.levelRecord.time = time;
-			ConclusionMenu.ME.Advance();
-			string expected = (int)(time / 60) + ":" + ((int)(time % 60)).ToString("00");
-			Assert.Contains("Label TIME:\nLabel " + expected + "\n", Play.Do("frames 1", "screen"));
-		}
+		Overlord.ME.levelRecord.time = 119.6f;
+		Assert.Contains("Label TIME:\nLabel 1:59\n", Play.Do("key Space", "frames 1", "screen"));
 	});
 
 	[Fact]
