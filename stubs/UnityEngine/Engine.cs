@@ -305,7 +305,7 @@ namespace UnityEngine
 				if (mb.started && mb.isActiveAndEnabled) Run(HooksOf(mb.GetType()).lateUpdate, mb);
 			StandInScreen.BeginPass();
 			foreach (var mb in behaviours.ToArray())
-				if (mb.started && mb.isActiveAndEnabled && HooksOf(mb.GetType()).onGUI != null) { StandInScreen.BeginScript(); Run(HooksOf(mb.GetType()).onGUI, mb); }
+				if (mb.started && mb.isActiveAndEnabled) { StandInScreen.BeginScript(); Run(HooksOf(mb.GetType()).onGUI, mb); }
 			StandInScreen.EndPass();
 			RunDestroys();
 			if (pendingLevel >= 0) { int level = pendingLevel; pendingLevel = -1; LoadNow(level); }
