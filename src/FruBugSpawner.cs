@@ -13,7 +13,7 @@ public class FruBugSpawner : ProtoFruit {
 		EnemyType theType = (EnemyType)Random.Range(1,3);
 		
 		Enemy.Make(socket.panod, theType);
-		AudioManager.Play(AClips.ME.spawnWorm, transform, 1, 1+Random.Range(-10,10)*0.15f, 0, 1, 500, false);
+		AudioManager.Play(AClips.ME.spawnWorm, transform, 1, 1+Random.Range(-10,10)*0.05f, 0, 1, 500, false);
 		// Particulash
 		SpriteParticle[] particles = new SpriteParticle[2];
 		Vector4 theUVs = Util.getUVs(1,3,4,4);

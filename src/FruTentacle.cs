@@ -28,7 +28,7 @@ public class FruTentacle : RangedFruit {
 			AClips.ME.tendrilGrow,
 			transform,
 			1f,
-			1 + Random.Range(-10,10) * 0.15f
+			1 + Random.Range(-10,10) * 0.05f
 		);
 		
 	}

@@ -96,16 +96,16 @@ public class GUITools
 				break;
 		}
 		
-		// Inside the fitted canvas an element is pushed away from the centre by the band width in
-		// design units; for 1024x768 that is 42.67 / 0.711 = 60, so a Bottom element of height 100
-		// moves from y 860 to 920, and a Top one moves from 0 to -60.
+		// Inside the fitted canvas an edge-aligned element is pushed away from the centre by the
+		// band width in design units; for 1024x768 that is 42.67 / 0.711 = 60, so a Bottom element
+		// of height 100 moves from y 860 to 920, a Top one from 0 to -60, and a Middle one stays.
 		if (DESIGN_SPACE)
 		{
 			//apply the offsets here, depending on what is the long side
 			if (SCREEN_TALLER)
-				pos.y += FIT_OFFSET.y/FIT_SCALE * Mathf.Sign(pos.y - DESIGN_HEIGHT/2);
+				pos.y += FIT_OFFSET.y/FIT_SCALE * System.Math.Sign(pos.y - (H / 2 - rect.height / 2));
 			else
-				pos.x += FIT_OFFSET.x/FIT_SCALE * Mathf.Sign(pos.x - DESIGN_WIDTH/2);
+				pos.x += FIT_OFFSET.x/FIT_SCALE * System.Math.Sign(pos.x - (W / 2 - rect.width / 2));
 		}
 
 		// User offset

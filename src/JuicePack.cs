@@ -220,6 +220,8 @@ public float stepCost = .05f;
 		
 		if (Overlord.ME != null)
 		Overlord.ME.juicepackAll.Remove (this);
+		GMessenger.RemoveListener <GameObject> (GameEvent.Victory, OnVictory);
+		GMessenger.RemoveListener <GameObject> (GameEvent.Defeat,OnDefeat);
 		
 		base.OnDestroy ();
 	}

@@ -186,6 +186,8 @@ public class LevelHUD : MonoBehaviour {
 
     private void OnDestroy() {
         GUIManager.OnDrawGUI -= DrawGUI;
+        GMessenger.RemoveListener<GameObject>(GameEvent.Victory, OnVictory);
+        GMessenger.RemoveListener<GameObject>(GameEvent.Defeat, OnDefeat);
     }
 
 

@@ -128,10 +128,10 @@ public class LineSingle : MonoBehaviour
 
     public void Advance(Vector3 point)
     {
-        // Dropping the first point before growing keeps the count unchanged. RemoveAt(0) throws
-        // when the list is empty.
-        RemovePoint(0);
+        // Growing from the last point before dropping the first keeps the count unchanged: an
+        // empty line stays empty, and a single point moves on from where it was.
         Grow(point);
+        RemovePoint(0);
     }
 
     public void Advance()
@@ -154,11 +154,11 @@ public class LineSingle : MonoBehaviour
 
         LineRenderer me = renderer as LineRenderer;
 
-        me.SetVertexCount(points.Count);
-        me.SetWidth(thickness, thickness);
-        // The vertex count covers all points, but positions are set only for the first
-        // displayLength. With 5 points and displayLength 3, vertices 3 and 4 get no new position.
+        // Only the first displayLength points are drawn. With 5 points and displayLength 3, the
+        // line has 3 vertices and the 2 hidden points get none.
         int len = Mathf.Min(points.Count, displayLength);
+        me.SetVertexCount(len);
+        me.SetWidth(thickness, thickness);
         for (int i = 0; i < len; i++)
             me.SetPosition(i, points[i]);
     }

@@ -11,8 +11,6 @@ public class MovementTrail : MonoBehaviour
 
 	void Start ()
 	{
-		COUNT++;
-		
 		gameObject.layer = LayerMask.NameToLayer ("TransparentFX");
 		
 		trail = gameObject.AddComponent <TimedTrailRenderer> ();
@@ -66,6 +64,8 @@ public class MovementTrail : MonoBehaviour
 		go.transform.position = target.transform.position;
 		
 		MovementTrail mt = go.gameObject.AddComponent <MovementTrail> ();
+		// Counted when made, so trails made in one frame meet the cap too.
+		COUNT++;
 		mt.lifeSpan = lifespan;
 		mt.color = color;
 		mt.host = target;

@@ -111,15 +111,16 @@ public class MultiParticle : MonoBehaviour {
 	
 	#region master-control reflection
 	/// <summary>
-	/// Looks up a public method by its exact, case-sensitive name on each emitter's runtime type
-	/// and invokes it. args stays null for a parameterless call.
+	/// Looks up a public method by its exact, case-sensitive name and the types of args on each
+	/// emitter's runtime type, so of an overloaded method the one that takes args is invoked. args
+	/// stays null for a parameterless call.
 	/// </summary>
 	void CallMethodOnAllEmitters(string methodName, object[] args = null)
 	{
         foreach (var t in clients)
         {
             ParticleEmitter e = t.particleEmitter;
-            e.GetType().GetMethod(methodName).Invoke(e, args);
+            e.GetType().GetMethod(methodName, System.Type.GetTypeArray(args ?? new object[0])).Invoke(e, args);
         }
 	}
 	

@@ -536,7 +536,8 @@ public class Nodule : MonoBehaviour {
 		
 		int iter;
 		//ensure there's no forks at minDistance
-		for (iter = 0; iter < minDistance; iter++) {
+		// From one step up, since step 0 is this nodule with its own zigots.
+		for (iter = 1; iter < minDistance; iter++) {
 			Nodule neighbour = this.GetNeighbourAway(true, iter);
 			// A real or pending fork within minDistance steps rootward blocks forking here.
 			if (neighbour.isPotentialFork) {
@@ -599,6 +600,9 @@ public class Nodule : MonoBehaviour {
 					return;
 				}
 				
+				// The nearest bud or fruit decides: a failed roll grants none.
+				this.buds = 0;
+				return;
 			}
 		}
 		
@@ -704,6 +708,8 @@ public class Nodule : MonoBehaviour {
 		// Pending UpdateStatus and PassOnWither calls are cancelled so they do not run on a
 		// destroyed object.
 		base.CancelInvoke();
+		// Read before RemoveInfection clears the flag, so a poisoned nodule skips the refund below.
+		bool healthy = !this.poisoned;
 		if (this.poisoned) {
 			this.RemoveInfection();
 		}
@@ -711,7 +717,7 @@ public class Nodule : MonoBehaviour {
 			// The parent gets its zigot back so it can regrow a branch here.
 			this.panod.zigots++;
 			
-			if (!this.poisoned) {
+			if (healthy) {
 				// A healthy branch that dies sometimes sends back one nutrient that cannot fork;
 				// half of those head rootward.
 				if (Random.value < REGROW_GAINBACK) {

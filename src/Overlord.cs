@@ -456,6 +456,8 @@ public class Overlord : MonoBehaviour
 
     void RemoveListeners()
     {
+        GMessenger.RemoveListener<GameObject>(GameEvent.Pause, OnPause);
+        GMessenger.RemoveListener<GameObject>(GameEvent.UnPause, OnUnPause);
     }
 
     void OnPause(GameObject dispatcher)
@@ -605,7 +607,7 @@ public class Overlord : MonoBehaviour
                 spud.alphaease = SpriteParticle.AlphaEase.Tent;
                 spud.color = ME.juiceColors[3];
                 spud.color.a *= 0.2f;
-                spud.lifeSpan = 5 + Random.Range(-1, 1);
+                spud.lifeSpan = 5 + Random.Range(-1, 2);
             }
         }
     }

@@ -208,9 +208,9 @@ public class PlayerCamControl : MonoBehaviour {
 			
 			
 			upwardCurrent = Vector3.Slerp(upwardCurrent, upward, feetRate);
-			// The raw change of upward is added to forward, so the view follows the change in
-			// gravity direction.
-			rotational = upward - previousUpward;
+			// This frame's change of the smoothed upward is added to forward, so the view follows
+			// the change in gravity direction once.
+			rotational = upwardCurrent - previousUpward;
 			forward += rotational;
 			
 			qDolly = Quaternion.AngleAxis(dolly, forward);

@@ -373,7 +373,8 @@ public class RuleEditor : MonoBehaviour
 	/// <summary>
 	/// All overloads follow the same pattern each frame: show the current value as text, filter
 	/// what was typed, and write the result back through ref. The default limit of three characters
-	/// caps what can be typed, for example 999 for whole numbers.
+	/// caps what can be typed, for example 999 for whole numbers; a longer stored value, such as
+	/// 0.25, widens its field to fit, so showing it never cuts it.
 	/// </summary>
 	private void AddEditField(ref string editvalue, 
 	                   string label = "label", string tooltip = "tooltip", 
@@ -383,7 +384,7 @@ public class RuleEditor : MonoBehaviour
 		string editstring = editvalue.ToString();
 
 		GUILayout.Label(new GUIContent(label, tooltip));
-		editstring = GUILayout.TextField(editstring, maxchars);
+		editstring = GUILayout.TextField(editstring, Mathf.Max(maxchars, editstring.Length));
 		// Drops every character outside the regex class instead of rejecting the whole edit.
 		editstring = Regex.Replace(editstring, "[^a-zA-Z0-9 _-]", "");
 
@@ -401,11 +402,11 @@ public class RuleEditor : MonoBehaviour
 		string editstring = editvalue.ToString();
 
 		GUILayout.Label(new GUIContent(label, tooltip));
-		editstring = GUILayout.TextField(editstring, maxchars);
+		editstring = GUILayout.TextField(editstring, Mathf.Max(maxchars, editstring.Length));
 		// Non-digits are removed, so a minus sign cannot be entered and values stay at zero or
-		// above; for example, 12a becomes 12.
+		// above; for example, 12a becomes 12, and an emptied field gives 0.
 		editstring = Regex.Replace(editstring, "[^0-9]", "");
-		editvalue = System.Convert.ToInt32(editstring);
+		int.TryParse(editstring, out editvalue);
 
 		GUILayout.EndHorizontal();
 		GUILayout.Space(spaceafter);
@@ -420,13 +421,14 @@ public class RuleEditor : MonoBehaviour
 		string editstring = editvalue.ToString();
 
 		GUILayout.Label(new GUIContent(label, tooltip));
-		editstring = GUILayout.TextField(editstring, maxchars);
+		editstring = GUILayout.TextField(editstring, Mathf.Max(maxchars, editstring.Length));
 		// Each disallowed character becomes 0 instead of being dropped; for example, 1x5 becomes
 		// 105.
 		editstring = Regex.Replace(editstring, "[^0-9.,]", "0");
 		// Parsing follows the current culture, which decides whether a dot or a comma is the
-		// decimal separator.
-		editvalue = (float)System.Convert.ToDouble(editstring);
+		// decimal separator; text that is no number, such as an emptied field or a lone separator,
+		// gives 0.
+		float.TryParse(editstring, out editvalue);
 
 		GUILayout.EndHorizontal();
 		GUILayout.Space(spaceafter);
@@ -436,6 +438,9 @@ public class RuleEditor : MonoBehaviour
 	private void LoadSet(string setname)
 	{
 		GameSession.ME.LoadRuleset(setname);
+		// The loaded set may hold fewer levels, so the labels and the level index follow it.
+		Boot();
+		sellevel = Mathf.Min(sellevel, leL - 1);
 		editRulesetName = GameSession.ME.ruleset.setName;
 	}
 

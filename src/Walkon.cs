@@ -83,9 +83,8 @@ public class WalkOn : NodWalker
         float l;
         for (int cp = 0; cp < cpsPerNod; cp++)
         {
-            // With equal bounds this always adds exactly angVar per control point, so the path
-            // spirals evenly.
-            angle += Random.Range(angVar, angVar);
+            // Each control point turns by up to angVar either way, so every path varies.
+            angle += Random.Range(-angVar, angVar);
             l = (rootward) ?
                 lratio * ((1 - (float)cp / (float)cpsPerNod)) :
                 lratio * ((0 + (float)cp / (float)cpsPerNod));

@@ -104,7 +104,7 @@ public class WaveCountdown : MonoBehaviour {
 
         Color c = defaultGlow;
         c.a = 1;
-        glow.renderer.material.color = c;
+        glow.renderer.material.SetColor("_TintColor", c);
 
         float delay = 1.5f;
 

@@ -64,8 +64,8 @@ public class Weather : MonoBehaviour {
 	}
 	
 	private void OnDefeat(GameObject dispatcher) {
-		// Starts the rain loop without touching the rain flag.
-		Invoke("Rain", 3);
+		// Starts the rain loop through the rain flag, so rain already on keeps its one loop.
+		rain = true;
 	}
 	
 	

@@ -62,7 +62,7 @@ public class LevelTests
 	[Fact]
 	public void J7_TreeGrowsBearsSleepersAndJuiceLeavesTheStores() => Sandbox.Run(() =>
 	{
-		Play.Start();
+		Play.Start(seed: 7);
 		Play.ToLevel();
 		int packs = 0, nodes = O.nodCount;
 		string hud = Play.Screen();
@@ -121,7 +121,7 @@ public class LevelTests
 	[Fact]
 	public void J9_CrosshairPicksSocketsForIconAndScanCounter() => Sandbox.Run(() =>
 	{
-		Play.Start();
+		Play.Start(seed: 7);
 		Play.ToLevel();
 		Play.Do("wait 20");
 		Assert.DoesNotContain("fruitIcons", Play.Screen());
@@ -170,7 +170,7 @@ public class LevelTests
 	[Fact]
 	public void J11_NextPreviousSkipOtherFruitsAndDigitsChooseEach() => Sandbox.Run(() =>
 	{
-		Play.Start();
+		Play.Start(seed: 7);
 		Play.ToLevel();
 		Play.Do("wait 20", "aim FruitSocket(Clone)", "frames 15");
 		FSocket s = Target;
@@ -245,6 +245,13 @@ public class LevelTests
 		Play.Do("wait 1");
 		Assert.Contains(O.juicepackAll, p => p.juice == Juice.Poison);
 		Assert.True(O.enemyAll.Count > enemies);
+		// A Hive's sound never plays at a standstill or backwards.
+		ProtoFruit hive = s.First(x => x && Fruit(x) == FruitType.BugSpawner).fruit;
+		for (int i = 0; i < 20; i++)
+			hive.Action();
+		AudioSource[] calls = hive.GetComponentsInChildren<AudioSource>();
+		Assert.True(calls.Length >= 20);
+		Assert.All(calls, a => Assert.InRange(a.pitch, 0.5f, 1.5f));
 	});
 
 	[Fact]
@@ -339,6 +346,12 @@ public class LevelTests
 		// The picks bounce over the three longest tips (0 1 2 1 0), climbing toward the root.
 		var tips = Nodule.GetTerminals();
 		Assert.Equal(tips[0].GetNeighbourAway(true, 2), Nodule.GetNodsFromLongestTerminals(5)[4]);
+		// A marked nodule dies without unloading its fruit's energy.
+		FSocket held = O.socketAll[1];
+		held.panod.wither = held.panod.poisoned = true;
+		held.energy = 40;
+		held.panod.Die();
+		Assert.Equal(40, held.energy);
 
 		// Stepping skips the types the rule set keeps from the player.
 		GameSession.ME.ruleset.GetFruitStat(FruitType.Flower).nonPlayerControlled = true;

@@ -125,6 +125,13 @@ public class ToolsTests
 		Assert.Equal("Lvl_1- x", level.levelName);
 		Assert.Equal(40, level.maxTreeSize);
 		Assert.Equal(105f, level.VPDecayTime);
+		// An emptied number field or a lone separator reads 0 and the editor goes on.
+		Assert.DoesNotContain("Exception", Play.Do("type 3", "frames 2", "type 7 .", "frames 2"));
+		Assert.Equal(0, level.maxTreeSize);
+		Assert.Equal(0f, level.VPDecayTime);
+		// A stored value longer than the field's limit is shown whole, not cut.
+		Play.Do("click Fruits", "frames 2", "click EnGenerator", "frames 2");
+		Assert.Equal(0.75f, GameSession.ME.ruleset.GetFruitStat(FruitType.EnGenerator).sap);
 	});
 
 	[Fact]
@@ -371,6 +378,10 @@ public class ToolsTests
 		group.Clear();
 		Play.Do("frames 1");
 		Assert.Equal(0, group.transform.childCount);
+		// A moving line with no points yet stays empty instead of failing every frame.
+		group.BeginLine();
+		group.current.moveVelocity = Vector3.up;
+		Assert.DoesNotContain("Exception", Play.Do("frames 2"));
 		// ZoneIndicator.Make sits at the collider's centre, sized to its radius.
 		SphereCollider zone = new GameObject("Zone").AddComponent<SphereCollider>();
 		zone.radius = 6;
@@ -405,6 +416,10 @@ public class ToolsTests
 		GUITools.PositionBegin(5, 5);
 		Assert.True((GUI.matrix.MultiplyPoint(Vector3.zero) - new Vector3(1355, 985, 0) * (1024 / 1440f)).magnitude < 0.01f);
 		GUITools.PositionEnd();
+		GUITools.AlignEnd();
+		// A Middle element stays at the canvas centre.
+		GUITools.AlignBegin(new Rect(0, 0, 100, 100), GUIAlignment.Middle);
+		Assert.True((GUI.matrix.MultiplyPoint(Vector3.zero) - new Vector3(670, 430 + 60, 0) * (1024 / 1440f)).magnitude < 0.01f);
 		GUITools.AlignEnd();
 		GUITools.FitScreenEnd();
 		Assert.Equal(Matrix4x4.identity, GUI.matrix);

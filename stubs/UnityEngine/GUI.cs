@@ -140,7 +140,8 @@ namespace UnityEngine
 		public static string TextField(string text, int maxLength = -1)
 		{
 			string typed = StandInScreen.Typed();
-			if (typed != null) text = maxLength >= 0 && typed.Length > maxLength ? typed.Substring(0, maxLength) : typed;
+			if (typed != null) text = typed;
+			if (maxLength >= 0 && text.Length > maxLength) text = text.Substring(0, maxLength);
 			StandInScreen.Show("TextField", text, "", null);
 			return text;
 		}
