@@ -20,7 +20,7 @@ public class Chatter : MonoBehaviour
 	private bool initiator;
 	private bool displayed;
 	private Vector3 scpos;
-	private float timeVarience= 0.2f;
+	private float timeVariance= 0.2f;
 	
 	/// <summary>
 	/// whom I respond to specifies my speaker type.
@@ -57,7 +57,7 @@ public class Chatter : MonoBehaviour
 			scpos.y= Screen.height - scpos.y;
 			GUITools.PositionBegin(scpos.x, scpos.y);
 			
-			GUIContent bone= new GUIContent(text);
+			GUIContent content= new GUIContent(text);
 			GUIStyle bskin= GUI.skin.GetStyle("SpeechBubble");
 			
 			// Width is roughly half the font size per character, never narrower than twice the
@@ -70,7 +70,7 @@ public class Chatter : MonoBehaviour
 				);
 			// Height is at least the vertical border so the nine-slice bubble never collapses on
 			// short text.
-			rect.height= Mathf.Max( (bskin.border.top + bskin.border.bottom), bskin.CalcHeight(bone, rect.width));
+			rect.height= Mathf.Max( (bskin.border.top + bskin.border.bottom), bskin.CalcHeight(content, rect.width));
 			
 			rect.x= -rect.width/2;
 			// Places the bubble above the anchor point, leaving half a tail height of room beneath
@@ -150,7 +150,7 @@ public class Chatter : MonoBehaviour
 		// cutting into this showing.
 		CancelInvoke("Activate");
 		CancelInvoke("Deactivate");
-		Invoke("Deactivate", displayTime*UnityEngine.Random.Range(1f-timeVarience, 1f+timeVarience));
+		Invoke("Deactivate", displayTime*UnityEngine.Random.Range(1f-timeVariance, 1f+timeVariance));
 	}
 	
 	void Deactivate() {
@@ -194,7 +194,7 @@ public class Chatter : MonoBehaviour
 		
 		CancelInvoke("Activate");
 		CancelInvoke("Deactivate");
-		Invoke("Activate", respondTime*UnityEngine.Random.Range(1f-timeVarience, 1f+timeVarience));
+		Invoke("Activate", respondTime*UnityEngine.Random.Range(1f-timeVariance, 1f+timeVariance));
 	}
 		
 	//find me a fitting speaker...

@@ -26,8 +26,8 @@ public class ChatterSpeaker : MonoBehaviour {
 		string myname= string.Empty;
 		// Pieces are appended until the length reaches 2 or 3; a multi-letter piece can overshoot,
 		// so names run from 2 up to about 6 characters.
-		var max= UnityEngine.Random.Range(2,4); //minimum name length, 2 or 3 characters.
-		while( myname.Length < max ) {
+		var minLength= UnityEngine.Random.Range(2,4); //minimum name length, 2 or 3 characters.
+		while( myname.Length < minLength ) {
 			myname= myname+ NAME_PIECES[UnityEngine.Random.Range(0, NAME_PIECES.Length)];
 		}
 		return myname;

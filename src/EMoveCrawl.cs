@@ -11,7 +11,7 @@ public class EMoveCrawl : WalkOn
         base.Start();
     }
 
-    public override void OnContiue()
+    public override void OnContinue()
     {
         // Reaching the first nodule heading rootward counts as reaching the goal and stops the
         // walk.
@@ -21,7 +21,7 @@ public class EMoveCrawl : WalkOn
             Stop();
         }
         else
-            base.OnContiue();
+            base.OnContinue();
     }
 
     public override void Break()

@@ -287,7 +287,7 @@ public class FSocket:Stalk
 	/// offering 5 with an allowance of 3.2 takes 3 and returns 2. This is not capped at maxEnergy;
 	/// Wassup expels any excess.
 	/// </summary>
-	public int recieveEnergy(int amount) {
+	public int receiveEnergy(int amount) {
 		if (fruit && energy < maxEnergy && sapAllowance>0) {
 			int received = (int)Mathf.Min(amount,sapAllowance);
 			energy += received;

@@ -55,29 +55,29 @@ public class FruVictor : ProtoFruit {
 		// The punch lasts 1.8 times the interval, so each punch overlaps the next emit.
 		iTween.PunchRotation(gameObject, Vector3.left * 120, emitInterval * 0.9f * 2f);
 		
-		var poins = new SpriteParticle[3];
+		var points = new SpriteParticle[3];
 		var uvs = Util.getUVs(1,1, 8,8) ;
 
 		// The Launch results are used without a null check here, unlike the loop below.
-		poins [0] = SpriteParticle.Launch( transform.position, SpriteType.Add, uvs, true, true);
+		points [0] = SpriteParticle.Launch( transform.position, SpriteType.Add, uvs, true, true);
 		uvs = Util.getUVs(8,2, 8,8) ;
-		poins [1] = SpriteParticle.Launch( transform.position, SpriteType.Add, uvs, true, true);
+		points [1] = SpriteParticle.Launch( transform.position, SpriteType.Add, uvs, true, true);
 		
-		poins[0].color = GetCurrentColor( 0.5f );
-		poins[0].size = 0;
-		poins[0].rndAngle = true;
-		poins[0].rotation = Random.Range(5, 15);
-		poins[0].grow = 18;
-		poins[0].growacc = -2f;
-		poins[0].lifeSpan = 2f;
+		points[0].color = GetCurrentColor( 0.5f );
+		points[0].size = 0;
+		points[0].rndAngle = true;
+		points[0].rotation = Random.Range(5, 15);
+		points[0].grow = 18;
+		points[0].growacc = -2f;
+		points[0].lifeSpan = 2f;
 		
-		poins[1].color =  GetCurrentColor( 0.7f );
-		poins[1].size = 0;
-		poins[1].rndAngle = true;
-		poins[1].rotation = -Random.Range(5, 15);
-		poins[1].grow = 15;
-		poins[1].growacc = -2f;
-		poins[1].lifeSpan = 3f;
+		points[1].color =  GetCurrentColor( 0.7f );
+		points[1].size = 0;
+		points[1].rndAngle = true;
+		points[1].rotation = -Random.Range(5, 15);
+		points[1].grow = 15;
+		points[1].growacc = -2f;
+		points[1].lifeSpan = 3f;
 		
 		
 		var count = Random.Range(6, 12);

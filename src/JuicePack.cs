@@ -98,7 +98,7 @@ public float stepCost = .05f;
 		}
 	}
 
-	public override void OnContiue ()
+	public override void OnContinue ()
 	{
 		//checkvictory
 		if (nCurrent == Overlord.ME.firstNod && rootward) {

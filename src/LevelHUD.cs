@@ -107,10 +107,10 @@ public class LevelHUD : MonoBehaviour {
 
             // lower right nectar
             hp = GUIAnchor.GetScreenPoint("AnchorHUDLowRight");
-            Rect posNeckar = new Rect(hp.x, hp.y, 150, 50);
+            Rect posNectar = new Rect(hp.x, hp.y, 150, 50);
 
-            posNeckar.x = posNeckar.x;
-            posNeckar.y -= posNeckar.height / 2;
+            posNectar.x = posNectar.x;
+            posNectar.y -= posNectar.height / 2;
 
             value.alignment = TextAnchor.MiddleLeft;
             avrgstring = "";
@@ -119,18 +119,18 @@ public class LevelHUD : MonoBehaviour {
             }
             avrgstring += Mathf.Round(dispValueNectarAvrg);
 
-            GUI.Box(posNeckar, "" + Mathf.Round(dispValueNectar) + " / " + Overlord.ME.nectarGoal + " (" + avrgstring + ")", value);
+            GUI.Box(posNectar, "" + Mathf.Round(dispValueNectar) + " / " + Overlord.ME.nectarGoal + " (" + avrgstring + ")", value);
 
             // lower left health
             hp = GUIAnchor.GetScreenPoint("AnchorHUDLowLeft");
-            Rect posTreesize = new Rect(hp.x, hp.y, 100, 50);
+            Rect posHealth = new Rect(hp.x, hp.y, 100, 50);
 
-            posTreesize.x -= posTreesize.width;
-            posTreesize.y -= posTreesize.height / 2;
+            posHealth.x -= posHealth.width;
+            posHealth.y -= posHealth.height / 2;
 
             value.alignment = TextAnchor.MiddleRight;
 
-            GUI.Box(posTreesize, "" + Mathf.Round(dispValueHealth) + "%", value);
+            GUI.Box(posHealth, "" + Mathf.Round(dispValueHealth) + "%", value);
 
 
             // crosshair

@@ -10,11 +10,11 @@ public struct NodSpace
 	public float ang;
 	public float alt;
 	
-	public NodSpace (float p1, float p2, float p3)
+	public NodSpace (float len, float ang, float alt)
 	{
 		
-		len = p1;
-		ang = p2;
-		alt = p3;
+		this.len = len;
+		this.ang = ang;
+		this.alt = alt;
 	}
 }

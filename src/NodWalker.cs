@@ -135,7 +135,7 @@ public class NodWalker : MonoBehaviour
 	{
 	}
 
-	public virtual void OnContiue ()
+	public virtual void OnContinue ()
 	{
 	}
 
@@ -218,7 +218,7 @@ public class NodWalker : MonoBehaviour
 	void Continue (bool shortstep = false)
 	{
 		// The Step is scheduled before nNext is chosen below, and a Break there cancels it.
-		OnContiue ();
+		OnContinue ();
 		if (shortstep) {
 			Invoke ("Step", 0.001f);
 		} else {

@@ -356,7 +356,7 @@ public class Nodule : MonoBehaviour {
 		return iter[iter.Length-1];
 	}
 	
-	public Nodule GetNegihbourExtreme (bool rootward = false) {
+	public Nodule GetNeighbourExtreme (bool rootward = false) {
 		Nodule iter = this;
 		while ( true ) {
 			Nodule next = iter.GetNeighbour(rootward);
@@ -466,7 +466,7 @@ public class Nodule : MonoBehaviour {
 			if (!!this.socket) {
 				// The socket returns the energy it did not take, and that amount goes back to the
 				// caller.
-				amount = this.socket.recieveEnergy(amount);
+				amount = this.socket.receiveEnergy(amount);
 			}
 			break;
 		default:
@@ -685,12 +685,12 @@ public class Nodule : MonoBehaviour {
 	
 	private void Prune() {
 		if (!!this.panod) {
-			List<Nodule> siblins = this.panod.GetNoduleChildren();
-			siblins.Remove(this);
+			List<Nodule> siblings = this.panod.GetNoduleChildren();
+			siblings.Remove(this);
 			// A leaf dies back when a sibling has grown further.
 			if (this.isTerminal) {
-				for (int i = 0; i < siblins.Count; i++) {
-					if (!siblins[i].isTerminal) {
+				for (int i = 0; i < siblings.Count; i++) {
+					if (!siblings[i].isTerminal) {
 						this.wither = true;
 						break;
 					}

@@ -152,13 +152,13 @@ public class PlayerInput : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.G)) {
             // The cast assumes the first three EnemyType values are spawnable; Random.Range with
             // ints excludes 3, giving 0, 1 or 2.
-            Enemy.Make(Overlord.ME.firstNod.GetNegihbourExtreme(false), (EnemyType)(Random.Range(0, 3)));
+            Enemy.Make(Overlord.ME.firstNod.GetNeighbourExtreme(false), (EnemyType)(Random.Range(0, 3)));
         }
         else if (Input.GetKeyDown(KeyCode.F)) {
-            Enemy.Make(Overlord.ME.firstNod.GetNegihbourExtreme(false), EnemyType.Flea);
+            Enemy.Make(Overlord.ME.firstNod.GetNeighbourExtreme(false), EnemyType.Flea);
         }
         else if (Input.GetKeyDown(KeyCode.J)) {
-            Enemy.Make(Overlord.ME.firstNod.GetNegihbourExtreme(false), EnemyType.Rhino);
+            Enemy.Make(Overlord.ME.firstNod.GetNeighbourExtreme(false), EnemyType.Rhino);
         }
         else if (Overlord.ME.isConcludable && Input.GetKeyDown(KeyCode.K)) {
             Overlord.ME.Victory();

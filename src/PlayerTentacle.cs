@@ -86,18 +86,18 @@ public class Bullet : MonoBehaviour
         sprite.manager.RemoveSprite(sprite);
     }
 
-    public void ShootAt(Enemy targetEnemy, Vector3 startAt, Vector3 initalVelocity)
+    public void ShootAt(Enemy targetEnemy, Vector3 startAt, Vector3 initialVelocity)
     {
         target = targetEnemy;
         transform.position = startAt;
-        velocity = initalVelocity;
+        velocity = initialVelocity;
     }
 
-    public void ShootAt(Vector3 targetPosition, Vector3 startAt, Vector3 initalVelocity)
+    public void ShootAt(Vector3 targetPosition, Vector3 startAt, Vector3 initialVelocity)
     {
         this.tPos = targetPosition;
         transform.position = startAt;
-        velocity = initalVelocity;
+        velocity = initialVelocity;
     }
 
     void TimeOut()
@@ -215,18 +215,18 @@ public class Tentacle : MonoBehaviour
     {
     }
 
-    public void ShootAt(Enemy targetEnemy, Vector3 startAt, Vector3 initalVelocity)
+    public void ShootAt(Enemy targetEnemy, Vector3 startAt, Vector3 initialVelocity)
     {
         target = targetEnemy;
         transform.position = startAt;
-        velocity = initalVelocity;
+        velocity = initialVelocity;
     }
 
-    public void ShootAt(Vector3 targetPosition, Vector3 startAt, Vector3 initalVelocity)
+    public void ShootAt(Vector3 targetPosition, Vector3 startAt, Vector3 initialVelocity)
     {
         this.tPos = targetPosition;
         transform.position = startAt;
-        velocity = initalVelocity;
+        velocity = initialVelocity;
     }
 
     void TimeOut()

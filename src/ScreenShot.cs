@@ -14,10 +14,10 @@ public class ScreenShot : MonoBehaviour {
 
     public static string GetDocumentFolder()
     {
-        string doucmentsPath = System.IO.Path.Combine(Application.dataPath, "Documents");
-        doucmentsPath = doucmentsPath.Substring(0, doucmentsPath.LastIndexOf('/'));
+        string documentsPath = System.IO.Path.Combine(Application.dataPath, "Documents");
+        documentsPath = documentsPath.Substring(0, documentsPath.LastIndexOf('/'));
 
-        return System.IO.Path.Combine(doucmentsPath, "Documents");
+        return System.IO.Path.Combine(documentsPath, "Documents");
     }
 
     public static string ScreenShotName(int width, int height) {

@@ -13,15 +13,15 @@ public class Seasons : MonoBehaviour {
 	private float dayduration = 2;
 	private Light[] lights = new Light[2];
 	private Vector3[] axes = new Vector3[2];
-	private Quaternion[] initals = new Quaternion[2];
+	private Quaternion[] initialRotations = new Quaternion[2];
 
 	private void Start() {
 		lights[0] = transform.Find("LightWarm").light;
 		lights[1] = transform.Find("LightCold").light;
 		axes[0] = Random.onUnitSphere;
 		axes[1] = Random.onUnitSphere;
-		initals[0] = lWarm.transform.rotation;
-		initals[1] = lCold.transform.rotation;
+		initialRotations[0] = lWarm.transform.rotation;
+		initialRotations[1] = lCold.transform.rotation;
 	}
 
 	private void Update() {

@@ -12,7 +12,7 @@ public class Stalk : MonoBehaviour {
 	
 	public float lengthRatio = .95f;
 	
-	Vector3 positonBase { get {
+	Vector3 positionBase { get {
 			// The base point sits on the parent's axis, lengthRatio of the way from start to
 			// currentEnd.
 			return Vector3.Lerp (panod.start, panod.currentEnd, lengthRatio);
@@ -42,7 +42,7 @@ public class Stalk : MonoBehaviour {
 	}
 	protected virtual void OnDrawGizmos () {
 		if ( panod )
-			Debug.DrawLine(positonBase, positonBase + vector.normalized, Color.magenta);
+			Debug.DrawLine(positionBase, positionBase + vector.normalized, Color.magenta);
 	}
 	
 	protected virtual void OnDestroy () {
@@ -58,7 +58,7 @@ public class Stalk : MonoBehaviour {
 		
 		transform.position = panod.GetSurfacePoint(lengthRatio, crossAngle, altitude);
 		
-		vector = transform.position - positonBase;
+		vector = transform.position - positionBase;
 		
 		// tiltback blends the outward direction toward the parent's axis: 0 keeps it outward and 1
 		// aligns it with the axis. The length is kept.

@@ -36,7 +36,7 @@ public class TStacio : MonoBehaviour
 		return Make(previous, msg, appear, GameEvent.TutorKeyDown, inherit, timelimit);
 	}
 	
-	public static TStacio Make(TStacio previous, string msg, GameEvent appear, GameEvent disappear, bool earlyCheck = false, float timelimit = 0)
+	public static TStacio Make(TStacio previous, string msg, GameEvent appear, GameEvent disappear, bool inherit = false, float timelimit = 0)
 	{
 		// The object name uses at most the first 10 characters. Min covers shorter messages.
 		var go = new GameObject ("T:" + msg.Substring (0, Mathf.Min (10, msg.Length)));
@@ -46,7 +46,7 @@ public class TStacio : MonoBehaviour
 		nextMess.timeLimit = timelimit;
 		nextMess.appearOn = appear;
 		nextMess.disappearOn = disappear;
-		nextMess.inheritTarget = earlyCheck;
+		nextMess.inheritTarget = inherit;
 		if (nextMess.disappearOn == GameEvent.TutorKeyDown) {
 			nextMess.icon = HintIcon.RMB;
 			nextMess.iconlabel = "CONTINUE";

@@ -44,7 +44,7 @@ public class WalkOn : NodWalker
             transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation(velocity, nodspaceUp), 0.2f);
     }
 
-    public override void OnContiue()
+    public override void OnContinue()
     {
         Plot();
         // Segments are spread evenly over the remaining step time; the first fires immediately.

@@ -142,10 +142,10 @@ public class Weather : MonoBehaviour {
 		// radians.
 		float angle = Random.Range(0, 360);
 		float radiusOfUnitCircle = 1.0f;
-		float degreesToRadians = angle * 2.0f * Mathf.PI / 360;
+		float radians = angle * 2.0f * Mathf.PI / 360;
 
-		float x = radiusOfUnitCircle * Mathf.Cos(degreesToRadians);
-		float y = radiusOfUnitCircle * Mathf.Sin(degreesToRadians);
+		float x = radiusOfUnitCircle * Mathf.Cos(radians);
+		float y = radiusOfUnitCircle * Mathf.Sin(radians);
 
 		return new Vector2(x, y);
 	}
