@@ -146,7 +146,7 @@ public class DialMain : MonoBehaviour {
 	public void OnAppear() {
 		levelHud.Disappear();
 		
-		screenMouse= (Vector2)new Vector2(Screen.width/2, Screen.height/2);
+		screenMouse= new Vector2(Screen.width/2, Screen.height/2);
 		
 		Screen.lockCursor= false;
 	}

@@ -101,7 +101,6 @@ public class Enemy : MonoBehaviour
 		// The sprite is released here because Die only schedules Destroy, after the shrink.
 		if(sprite!=null)
 			sprite.manager.RemoveSprite(sprite);
-		// fix bad-usage
 		if(Overlord.ME)
 			Overlord.ME.enemyAll.Remove(this);
 	}

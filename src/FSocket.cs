@@ -59,7 +59,7 @@ public class FSocket:Stalk
 	private Color targetGlowColor {
 		get {
 			Color theColor = Overlord.ME.juiceColors[1];
-			theColor.a *= 0.25f*((float)energy/(float)maxEnergy);
+			theColor.a *= 0.25f*((float)energy/maxEnergy);
 			return theColor;
 		}
 	}

@@ -52,8 +52,7 @@ public class FleaBag : MonoBehaviour
 	{
 		while(fleas.Count>0)
 		{
-			EMoveBuzz one = fleas[0];
-			Remove(one);
+			Remove(fleas[0]);
 		}
 	}
 }

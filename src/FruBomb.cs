@@ -13,7 +13,7 @@ public class FruBomb : RangedFruit {
 	{
 		// The wobble grows with stored energy, up to a 0.005 slerp toward a random rotation when
 		// full.
-		transform.rotation = Quaternion.Slerp(socket.transform.rotation, Random.rotation,(float)socket.energy/(float)socket.maxEnergy*0.005f);
+		transform.rotation = Quaternion.Slerp(socket.transform.rotation, Random.rotation,(float)socket.energy/socket.maxEnergy*0.005f);
 		
 		base.Update();
 	}

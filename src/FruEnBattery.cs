@@ -9,7 +9,7 @@ public class FruEnBattery : ProtoFruit {
 	
 	private float charge {
 		get {
-			return (float)socket.energy/(float)socket.maxEnergy;
+			return (float)socket.energy/socket.maxEnergy;
 		}
 	}
 

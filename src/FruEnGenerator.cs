@@ -14,7 +14,7 @@ public class FruEnGenerator : ProtoFruit {
 
 	public override bool Action () {
 		
-		float charge = (float)socket.energy/(float)socket.maxEnergy;
+		float charge = (float)socket.energy/socket.maxEnergy;
 		// A full generator turns into a battery. It returns true, so the socket still pays the
 		// action cost.
 		if (charge >= 1) {

@@ -13,8 +13,7 @@ public class FruRegrower : ProtoFruit {
 	private void Emit () {
 		Invoke("Emit",Random.Range(1f,3f));
 		SpriteParticle particle; Vector4 theUVs = Util.getUVs(3,1,8,8);
-		Vector3 launchPos = transform.position;
-		particle = SpriteParticle.Launch(launchPos,SpriteType.Add,theUVs, false, true);
+		particle = SpriteParticle.Launch(transform.position,SpriteType.Add,theUVs, false, true);
 		if (particle) {
 			particle.velocity = transform.TransformDirection(Vector3.up)*0.2f;
 			particle.color = new Color(0.7f, 0, 0, 0.6f);

@@ -18,7 +18,7 @@ public class FruSlower : RangedFruit {
 		// Only enemies that carry a StatusEnemySlow component somewhere under them are kept, so
 		// enemies without one are never slowed.
 		enemies = enemies.FindAll (delegate(Enemy enemy) {
-			return (bool)enemy.GetComponentInChildren<StatusEnemySlow>();
+			return enemy.GetComponentInChildren<StatusEnemySlow>();
 		});
 		
 		

@@ -126,7 +126,7 @@ public class GUITools
 		//push old one
 		stack.Add(GUI.matrix);
 
-		FIT_ASPECT = (float)Screen.width / (float)Screen.height;
+		FIT_ASPECT = (float)Screen.width / Screen.height;
 		FIT_SCALE = 1.0f;//current scale
 		FIT_OFFSET = Vector3.zero;
 		//this scaling method works if the ideal, design aspect ratio is taller than the current screen

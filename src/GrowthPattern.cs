@@ -36,7 +36,7 @@ public class GrowthPattern
         case PatternType.Chaotic:
             nod.girth = 1;
             // Ranges from 2 to 5, depending on generation.
-            distance = (Mathf.Abs(Mathf.Sin((float)nod.generation))*3f)+2f;
+            distance = (Mathf.Abs(Mathf.Sin(nod.generation))*3f)+2f;
 
             nod.lRatio = 0.9f;
             roll = nod.panod.isPotentialFork ? .8f : .4f;
@@ -46,7 +46,7 @@ public class GrowthPattern
         case PatternType.Spiral:
             nod.girth = Mathf.Max( Mathf.Abs(Mathf.Sin(nod.panod.generation* .1f)) , .5f );
 
-            distance = (Mathf.Sin((float)nod.generation)*2f)+2f;
+            distance = (Mathf.Sin(nod.generation)*2f)+2f;
             distMax = Random.Range(distance*.9f, distance);
             nod.lRatio = Random.Range(0.8f,0.9f);
 

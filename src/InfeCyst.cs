@@ -93,9 +93,7 @@ public class InfeCyst : Stalk {
 			3f
 		);
 		
-		SpriteParticle point = null;
-		
-		point = SpriteParticle.Launch( transform.position , SpriteType.Add, Util.getUVs(1,1, 8,8), true, true);
+		SpriteParticle point = SpriteParticle.Launch( transform.position , SpriteType.Add, Util.getUVs(1,1, 8,8), true, true);
 		// The particle drifts slowly along the stalk direction computed in Reposition.
 		point.velocity = GetVector().normalized * 0.1f;
 		point.color = new Color(1, 0, 0, 0.3f);

@@ -48,7 +48,6 @@ public class InfoBox : MonoBehaviour {
 
 				Vector3 screenp= anchorLeft.screenpoint;
 				Rect rectID= new Rect(0, 0, screenp.x, Screen.height/2);
-				rectID.x= 0;
 				rectID.y= screenp.y-(rectID.height/2);
 					
 				GUI.color= transparence;

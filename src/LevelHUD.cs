@@ -91,7 +91,6 @@ public class LevelHUD : MonoBehaviour {
             hp = GUIAnchor.GetScreenPoint("AnchorHUDMidRight");
             Rect posEnergy = new Rect(hp.x, hp.y, 100, 50);
 
-            posEnergy.x = posEnergy.x;
             posEnergy.y -= posEnergy.height / 2;
 
             value.alignment = TextAnchor.MiddleLeft;
@@ -109,7 +108,6 @@ public class LevelHUD : MonoBehaviour {
             hp = GUIAnchor.GetScreenPoint("AnchorHUDLowRight");
             Rect posNectar = new Rect(hp.x, hp.y, 150, 50);
 
-            posNectar.x = posNectar.x;
             posNectar.y -= posNectar.height / 2;
 
             value.alignment = TextAnchor.MiddleLeft;

@@ -239,7 +239,7 @@ public class Nodule : MonoBehaviour {
 		get {
 			if (!this.poisoned) return false;
 			// A poisoned parent blocks healing, so a poisoned stretch heals from the root outward.
-			if (!!this.panod && this.panod.poisoned) return false;
+			if (this.panod && this.panod.poisoned) return false;
 			return true;
 		}
 	}
@@ -256,7 +256,7 @@ public class Nodule : MonoBehaviour {
 	#region getters
 	private PlayerTargetable targetable {
 		get {
-			if (!!this.body) {
+			if (this.body) {
 				return this.body.GetComponent<PlayerTargetable>();
 			}
 			return null;
@@ -457,13 +457,13 @@ public class Nodule : MonoBehaviour {
 			}
 			// Conquering the fruit needs the nodule poisoned, so the poison spent just above on
 			// this branch can unlock it in the same call.
-			if (amount >= INFECT_FRUIT_COST && this.poisoned && !!this.socket && this.socket.isInfectable) {
+			if (amount >= INFECT_FRUIT_COST && this.poisoned && this.socket && this.socket.isInfectable) {
 				this.socket.Conquered();
 				amount -= INFECT_FRUIT_COST;
 			}
 			break;
 		case Juice.Energy:
-			if (!!this.socket) {
+			if (this.socket) {
 				// The socket returns the energy it did not take, and that amount goes back to the
 				// caller.
 				amount = this.socket.receiveEnergy(amount);
@@ -490,8 +490,8 @@ public class Nodule : MonoBehaviour {
 	
 	private void RemoveInfection() {
 		this.poisoned = false;
-		if (!!this.body) this.body.renderer.material = Overlord.ME.branchMatHealthy;
-		if (!!this.transform) {
+		if (this.body) this.body.renderer.material = Overlord.ME.branchMatHealthy;
+		if (this.transform) {
 			InfeCyst [] childcysts = this.transform.GetComponentsInChildren<InfeCyst>();
 			foreach (InfeCyst ci in childcysts) {
 				if (ci.transform.parent == this.transform) {
@@ -593,7 +593,7 @@ public class Nodule : MonoBehaviour {
 			if (neighbour.buds > 0 || neighbour.GetFruitSocket() != null) {
 				// The bud chance grows with the square of the distance; with maxDistance 13 a bud
 				// 6 steps up gives about 0.21.
-				float prob = ((float) iter)/((float) maxDistance);
+				float prob = ((float) iter)/maxDistance;
 				prob *= prob;
 				if (Random.value < prob) {
 					this.buds = 1;
@@ -684,7 +684,7 @@ public class Nodule : MonoBehaviour {
 	}
 	
 	private void Prune() {
-		if (!!this.panod) {
+		if (this.panod) {
 			List<Nodule> siblings = this.panod.GetNoduleChildren();
 			siblings.Remove(this);
 			// A leaf dies back when a sibling has grown further.
@@ -728,7 +728,7 @@ public class Nodule : MonoBehaviour {
 					}
 				}
 				
-				if (!!this.socket) {
+				if (this.socket) {
 					this.socket.UnloadEnergy(true);
 					this.socket.Die();
 				}
@@ -739,7 +739,7 @@ public class Nodule : MonoBehaviour {
 		GMessenger.RemoveListener<GameObject>(GameEvent.Victory, this.OnVictory);
 		GMessenger.RemoveListener<GameObject>(GameEvent.Defeat, this.OnDefeat);
 		
-		if (!!this.boss) {
+		if (this.boss) {
 			this.boss.nodAll.Remove(this);
 		}
 		
@@ -748,7 +748,7 @@ public class Nodule : MonoBehaviour {
 	
 	private void ReDraw() {
 		
-		if (!!this.body) {
+		if (this.body) {
 			this.body.renderer.enabled = true;
 			this.body.localScale = new Vector3(
 				this.currentGirth,
@@ -767,7 +767,7 @@ public class Nodule : MonoBehaviour {
 		}
 		
 		FSocket fruitsocket = this.GetFruitSocket();
-		if (!!fruitsocket) {
+		if (fruitsocket) {
 			fruitsocket.Reposition();
 		}
 	}

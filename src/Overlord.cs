@@ -118,11 +118,11 @@ public class Overlord : MonoBehaviour
     }
 
     // PERCENTAGES - for use by lots of other functions
-    public float percTS { get { return Mathf.Clamp((float)nodCount / (float)nodMax, 0f, 1f); } }
-    public float percVP { get { return Mathf.Clamp((float)nectar / (float)nectarGoal, 0f, 1f); } }
-    public float percEN { get { return Mathf.Clamp((float)totalEnergy / (float)capEnergy, 0f, 1f); } }
-    public float percNU { get { return Mathf.Clamp((float)totalNutrients / (float)capNutrients, 0f, 1f); } }
-    public float percPO { get { return Mathf.Clamp((float)totalPoison / (float)capPoison, 0f, 1f); } }
+    public float percTS { get { return Mathf.Clamp((float)nodCount / nodMax, 0f, 1f); } }
+    public float percVP { get { return Mathf.Clamp((float)nectar / nectarGoal, 0f, 1f); } }
+    public float percEN { get { return Mathf.Clamp((float)totalEnergy / capEnergy, 0f, 1f); } }
+    public float percNU { get { return Mathf.Clamp((float)totalNutrients / capNutrients, 0f, 1f); } }
+    public float percPO { get { return Mathf.Clamp((float)totalPoison / capPoison, 0f, 1f); } }
     public float percHE {
         // Health ratio: 1 with no infected nodules, 0 when all are infected. nodInfected is only
         // refreshed by Census.
@@ -294,7 +294,7 @@ public class Overlord : MonoBehaviour
             }
         }
         // The first nodule is parented here so nodCount and the juice feed both count it.
-        GameObject firstgen = new GameObject("Nodule") { };
+        GameObject firstgen = new GameObject("Nodule");
         firstgen.transform.parent = this.transform;
         firstgen.AddComponent<Nodule>();
         firstNod = firstgen.GetComponent<Nodule>();

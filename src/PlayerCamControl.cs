@@ -98,14 +98,11 @@ public class PlayerCamControl : MonoBehaviour {
 	}
 	
 	void LateUpdate () {
-		var dist = Overlord.ME.transform;
-		var sce = scecam.transform;
-		
-		var pos =dist.position;
+		var pos =Overlord.ME.transform.position;
 		
 		bdrcam.transform.position = pos;
 		
-		sce.position = pos;
+		scecam.transform.position = pos;
 		
 	}
 	

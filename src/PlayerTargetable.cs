@@ -48,6 +48,6 @@ public class PlayerTargetable : MonoBehaviour
 
         // Lerp by a fixed factor per frame, so warm-up and cool-down speed depend on frame rate;
         // 0.1 moves heat 10% of the remaining gap each frame.
-        heat = targeted?Mathf.Lerp(heat, 1, warmup) : (heat = Mathf.Lerp(heat, 0, cooldown));
+        heat = targeted?Mathf.Lerp(heat, 1, warmup) : Mathf.Lerp(heat, 0, cooldown);
 	}
 }

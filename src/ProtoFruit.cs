@@ -19,7 +19,7 @@ public class ProtoFruit : MonoBehaviour {
 	public FSocket socket{
 		// This requires the fruit to be parented directly under an FSocket; otherwise every socket
 		// access fails.
-		get { return ((FSocket)transform.parent.GetComponent<FSocket>()); }
+		get { return transform.parent.GetComponent<FSocket>(); }
 	}
 	
 	public virtual void Start(){

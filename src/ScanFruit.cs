@@ -125,7 +125,6 @@ public class ScanFruit : MonoBehaviour {
     }
 
     private Vector3 WorldToGuiPoint(Vector3 position) {
-        Vector3 to = guicam.ViewportToWorldPoint(cam.WorldToViewportPoint(position));
-        return to;
+        return guicam.ViewportToWorldPoint(cam.WorldToViewportPoint(position));
     }
 }

@@ -518,7 +518,7 @@ public class Tutorial : MonoBehaviour
     public bool isAnyEnabled;
 
     /// <summary>
-    /// Never read or written in the code shown here.
+    /// Never read or written.
     /// </summary>
     int witholdedNutrients;
 

@@ -86,8 +86,8 @@ public class WalkOn : NodWalker
             // Each control point turns by up to angVar either way, so every path varies.
             angle += Random.Range(-angVar, angVar);
             l = (rootward) ?
-                lratio * ((1 - (float)cp / (float)cpsPerNod)) :
-                lratio * ((0 + (float)cp / (float)cpsPerNod));
+                lratio * ((1 - (float)cp / cpsPerNod)) :
+                lratio * ((0 + (float)cp / cpsPerNod));
             keypath.Add(nCurrent.GetSurfacePoint(l, angle, 0));
         }
 
@@ -105,7 +105,6 @@ public class WalkOn : NodWalker
         Vector3 anyPointPointVector = point - start;
         startPointVector.Normalize();
         // Projects onto the infinite line, so the point can fall beyond either end of the segment.
-        Vector3 targetPoint = start + Vector3.Project(anyPointPointVector, startPointVector);
-        return targetPoint;
+        return start + Vector3.Project(anyPointPointVector, startPointVector);
     }
 }

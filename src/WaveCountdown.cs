@@ -141,9 +141,9 @@ public class WaveCountdown : MonoBehaviour {
         // Picks a cell in a 4x4 digit atlas. Example: count 5 gives column 2 and row 2. Which cell
         // holds which digit depends on Util.getUVs.
         int indexX = Util.Mod(count + 1, nwidth);
-        int indexY = (int)(count / nheight) + 1;
+        int indexY = count / nheight + 1;
 
-        Vector3 uv = (Vector3)Util.getUVs(indexX, indexY, nwidth, nheight);
+        Vector3 uv = Util.getUVs(indexX, indexY, nwidth, nheight);
         nums.renderer.material.mainTextureScale = new Vector2(1f / nwidth, 1f / nheight);
         nums.renderer.material.mainTextureOffset = new Vector2(uv.x, uv.y);
     }

@@ -30,7 +30,7 @@ public class Weather : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Per-sequence cursors into Overlord.ME.nodAll; the shown calls only use slot 0.
+	/// Per-sequence cursors into Overlord.ME.nodAll; only slot 0 is used.
 	/// </summary>
 	private int[] spawnIndexes = new int[10];
 	

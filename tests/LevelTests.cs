@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// The game level (issue 7): start, tree and juice, view, targeting, dial, fruit keys, fruit roles, HUD.
+/// The game level: start, tree and juice, view, targeting, dial, fruit keys, fruit roles, HUD.
 public class LevelTests
 {
 	static Overlord O { get { return Overlord.ME; } }
