@@ -58,7 +58,7 @@ public class FSocket:Stalk
 	/// </summary>
 	private Color targetGlowColor {
 		get {
-			Color theColor = Overlord.ME.juiceColors[1];
+			Color theColor = Overlord.ME.juiceColors[(int)Juice.Energy];
 			theColor.a *= 0.25f*((float)energy/maxEnergy);
 			return theColor;
 		}
@@ -435,14 +435,14 @@ public class FSocket:Stalk
 			theUVs = Util.getUVs(2,3,4,4);
 			particles[1] = SpriteParticle.Launch(transform.position,SpriteType.Add,theUVs,false,true);
 			if (particles[0]) {
-				particles[0].color		  = Overlord.ME.juiceColors[1];
+				particles[0].color		  = Overlord.ME.juiceColors[(int)Juice.Energy];
 				particles[0].size 		  = 0;
 				particles[0].grow		  = 20;
 				particles[0].growacc 	  = -5*s;
 				particles[0].lifeSpan 	  = 3;
 			}
 			if (particles[1]) {
-				particles[1].color		  = Overlord.ME.juiceColors[1];
+				particles[1].color		  = Overlord.ME.juiceColors[(int)Juice.Energy];
 				particles[1].size 		  = 0;
 				particles[1].rndAngle 	  = true;
 				particles[1].rotation	  = -Random.Range(-30,30);
@@ -462,7 +462,7 @@ public class FSocket:Stalk
 			particles[i] = SpriteParticle.Launch(transform.position,SpriteType.Add,theUVs,true,true);
 			if (particles[i]) {
 				particles[i].velocity		= GetVector().normalized*0.5f;
-				particles[i].color		    = Overlord.ME.juiceColors[1];
+				particles[i].color		    = Overlord.ME.juiceColors[(int)Juice.Energy];
 				particles[i].size 		    = 1+amount*0.2f;
 				particles[i].rndAngle 	    = true;
 				particles[i].rotation	    = Random.Range(5,15);

@@ -51,7 +51,7 @@ public class FruEnBattery : ProtoFruit {
 			particle.size = 0.1f;
 			particle.velocity = Random.insideUnitSphere*charge*0.5f;
 			particle.alphaease = SpriteParticle.AlphaEase.Tent;
-			particle.color = Overlord.ME.juiceColors[1];
+			particle.color = Overlord.ME.juiceColors[(int)Juice.Energy];
 			particle.rndAngle = true;
 			particle.rotation = Random.Range(3f,24f);
 			particle.lifeSpan = Random.Range(1f,3f);

@@ -58,7 +58,7 @@ public class FruEnGenerator : ProtoFruit {
 		particles[0] = SpriteParticle.Launch(transform.position,SpriteType.Add,theUVs,true,true);
 		theUVs = Util.getUVs(2,3,4,4);
 		particles[1] = SpriteParticle.Launch(transform.position,SpriteType.Add,theUVs,true,true);
-		particles[0].color		  = Overlord.ME.juiceColors[1];
+		particles[0].color		  = Overlord.ME.juiceColors[(int)Juice.Energy];
 		particles[0].size 		  = 0;
 		particles[0].rndAngle 	  = true;
 		particles[0].rotation	  = Random.Range(5,15);
@@ -66,7 +66,7 @@ public class FruEnGenerator : ProtoFruit {
 		particles[0].growacc 	  = -2;
 		particles[0].lifeSpan 	  = 2;
 		
-		particles[1].color		  = Overlord.ME.juiceColors[1];
+		particles[1].color		  = Overlord.ME.juiceColors[(int)Juice.Energy];
 		particles[1].size 		  = 0;
 		particles[1].rndAngle 	  = true;
 		particles[1].rotation	  = -Random.Range(5,15);

@@ -32,7 +32,7 @@ public class FruFlower : ProtoFruit {
 		particles[0] = SpriteParticle.Launch(transform.position,SpriteType.Add,theUVs,true,true);
 		theUVs = Util.getUVs(4,3,4,4);
 		particles[1] = SpriteParticle.Launch(transform.position,SpriteType.Add,theUVs,true,true);
-		particles[0].color		  = Overlord.ME.juiceColors[3];
+		particles[0].color		  = Overlord.ME.juiceColors[(int)Juice.Victory];
 		particles[0].size 		  = 0;
 		particles[0].rndAngle 	  = true;
 		particles[0].rotation	  = Random.Range(5,15);
@@ -40,7 +40,7 @@ public class FruFlower : ProtoFruit {
 		particles[0].growacc 	  = -2;
 		particles[0].lifeSpan 	  = 2;
 		
-		particles[1].color		  = Overlord.ME.juiceColors[3];
+		particles[1].color		  = Overlord.ME.juiceColors[(int)Juice.Victory];
 		particles[1].size 		  = 0;
 		particles[1].rndAngle 	  = true;
 		particles[1].rotation	  = -Random.Range(5,15);
@@ -60,7 +60,7 @@ public class FruFlower : ProtoFruit {
 				particle.rotation 	   = Random.Range(30,120);
 				particle.rndAngle 	   = true;
 				particle.dampRotation  = 0.99f;
-				particle.color 		   = Overlord.ME.juiceColors[3];
+				particle.color 		   = Overlord.ME.juiceColors[(int)Juice.Victory];
 				particle.lifeSpan 	   = Random.Range(2,8);
 			}
 		}

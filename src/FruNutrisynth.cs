@@ -50,7 +50,7 @@ public class FruNutrisynth : ProtoFruit {
 		particles[0] = SpriteParticle.Launch(transform.position,SpriteType.Add,theUVs,true,true);
 		theUVs = Util.getUVs(8,2,8,8);
 		particles[1] = SpriteParticle.Launch(transform.position,SpriteType.Add,theUVs,true,true);
-		particles[0].color		  = Overlord.ME.juiceColors[0];
+		particles[0].color		  = Overlord.ME.juiceColors[(int)Juice.Nutrient];
 		particles[0].size 		  = 0;
 		particles[0].rndAngle 	  = true;
 		particles[0].rotation	  = Random.Range(5,15);
@@ -58,7 +58,7 @@ public class FruNutrisynth : ProtoFruit {
 		particles[0].growacc 	  = -2;
 		particles[0].lifeSpan 	  = 2;
 		
-		particles[1].color		  = Overlord.ME.juiceColors[0];
+		particles[1].color		  = Overlord.ME.juiceColors[(int)Juice.Nutrient];
 		particles[1].size 		  = 0;
 		particles[1].rndAngle 	  = true;
 		particles[1].rotation	  = -Random.Range(5,15);

@@ -395,7 +395,7 @@ public float stepCost = .05f;
 				sp.alphaease = SpriteParticle.AlphaEase.Tent;
 				sp.grow = Random.Range (0.6f, 0.8f);
 				sp.growacc = -0.2f;
-				sp.color = Overlord.ME.juiceColors [0];
+				sp.color = Overlord.ME.juiceColors [(int)Juice.Nutrient];
 				sp.color.a *= 0.5f;
 			}
 			
@@ -415,7 +415,7 @@ public float stepCost = .05f;
 				sp.size = 0.2f;
 				sp.velocity = Random.insideUnitSphere * 0.1f;
 				sp.alphaease = SpriteParticle.AlphaEase.Tent;
-				sp.color = Overlord.ME.juiceColors [1];
+				sp.color = Overlord.ME.juiceColors [(int)Juice.Energy];
 			}
 			
 			break;

@@ -605,7 +605,7 @@ public class Overlord : MonoBehaviour
                 spud.size = 2 * percVP + 0.5f;
                 spud.roam = 3 * percVP;
                 spud.alphaease = SpriteParticle.AlphaEase.Tent;
-                spud.color = ME.juiceColors[3];
+                spud.color = ME.juiceColors[(int)Juice.Victory];
                 spud.color.a *= 0.2f;
                 spud.lifeSpan = 5 + Random.Range(-1, 2);
             }
